@@ -1,0 +1,46 @@
+using Microsoft.Xna.Framework;
+
+namespace JumpnBounce
+{
+    public static class RectangleExpanderExtension
+    {
+
+        /// <summary>
+        /// Rectangle is a struct, so the caller's rectangle is left unchanged and the grown copy is
+        /// returned.
+        /// </summary>
+        public static Rectangle Expand(this Rectangle rec, Rectangle add)
+        {
+            if(add.Left < rec.Left)
+            {
+                // old is negative, so X moves left and Width grows by the same amount, keeping
+                // Right fixed. With X 10, Width 5 and add.Left 4, X becomes 4 and Width 11.
+                int old = add.Left - rec.Left;
+                rec.X = rec.X + old;
+                rec.Width = rec.Width - old;
+            }
+
+            if(add.Top < rec.Top)
+            {
+                int old = add.Top - rec.Top;
+                rec.Y = rec.Y + old;
+                rec.Height = rec.Height - old;
+            }
+
+            if (add.Right > rec.Right)
+            {
+                int old = add.Right - rec.Right;
+                rec.Width = rec.Width + old;
+            }
+
+            if (add.Bottom > rec.Bottom)
+            {
+                int old = add.Bottom - rec.Bottom;
+                rec.Height = rec.Height + old;
+            }
+            return rec;
+        }
+
+    }
+
+}
