@@ -15,8 +15,6 @@ using DeRail_2D.Components.Debugging;
 using DeRail_2D.Components.Physics;
 using Tilesets;
 using Sprites;
-using Effects;
-using Animations;
 using JumpnBounce.Interfaces;
 using PanicAttack;
 
@@ -122,7 +120,7 @@ namespace JumpnBounce
                 return;
             }
             
-            base.Update(gameTime);
+            base.UpdateLogic(gameTime);
 
         }
 
@@ -130,7 +128,7 @@ namespace JumpnBounce
         {
 
             // filter for solid WObjs
-            if (woType == WOType.SolidFloor)
+            if (woType == WOType.WO_BLOCK)
                 return;
             
             

@@ -4,8 +4,6 @@ using Microsoft.Xna.Framework;
 using PanicAttack.Objects.Enemies;
 using PanicAttack.Objects.Pickups;
 using PanicAttack.Objects.Special;
-using PanicAttack.Objects.Static;
-using PanicAttack.Objects.Visuals;
 
 namespace JumpnBounce.Camera
 {

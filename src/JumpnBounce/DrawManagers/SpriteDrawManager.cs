@@ -9,7 +9,6 @@ using DeRail_2D.Components.Objects.Particles;
 using DeRail_2D.Components.CoreObjects;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
-using Fast_Collision;
 using DeRail_2D.Components.AI.PathingAlgorithms;
 
 namespace JumpnBounce.DrawManagers

@@ -6,7 +6,6 @@ using JumpnBounce.GameStates;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using PanicAttack.GameStates;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace JumpnBounce.DrawManagers
 {
@@ -27,8 +26,8 @@ namespace JumpnBounce.DrawManagers
         {
             if (Texture == null)
             {
-                Texture = new Texture2D(game.GraphicsDevice, 1280, 720, 1, TextureUsage.None, SurfaceFormat.Color);
-                Screen = new Texture2D(game.GraphicsDevice, 1280, 720, 1, TextureUsage.None, SurfaceFormat.Color);
+                Texture = new Texture2D(game.GraphicsDevice, 1280, 720, false, SurfaceFormat.Color);
+                Screen = new Texture2D(game.GraphicsDevice, 1280, 720, false, SurfaceFormat.Color);
             }
         }
 

@@ -247,7 +247,7 @@ namespace JumpnBounce.GameStates
             ObjectManager.ObjectTree = new DeRail_2D.OctTree(new Vector4(0, 1280, 720, 0));
 
             //load the XML 
-            FileStream stream = File.OpenRead("Content\\Cinematics\\" + this.Name + ".xml");
+            FileStream stream = File.OpenRead("Content/Cinematics/" + this.Name + ".xml");
             
             try
             {

@@ -72,7 +72,7 @@ namespace JumpnBounce.GameStates
         {
             font = Game.Content.Load<SpriteFont>("Fonts\\Impact_30");
 
-            RenderTarget = new RenderTarget2D(Game.GraphicsDevice, 1280, 720, 0, SurfaceFormat.Color);
+            RenderTarget = new RenderTarget2D(Game.GraphicsDevice, 1280, 720, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
             Sprites = new List<Sprite>(3);
 

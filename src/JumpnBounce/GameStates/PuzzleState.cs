@@ -24,20 +24,14 @@ using Microsoft.Xna.Framework.Media;
 using Tilesets;
 using Sprites;
 
-using GameObjects = DeRailObjects.Components.Objects;
 using PanicAttack.Objects;
 using JumpnBounce.Objects;
-using PanicAttack.Objects.CollisionObjects;
-using PanicAttack.Objects.BackgroundDecoration.Parallax;
 using PanicAttack.Objects.CameraBounds;
 using JumpnBounce.Camera;
 using JumpnBounce.ParticleSystems;
-using PanicAttack.Objects.BackgroundDecoration;
 using JumpnBounce.Statics;
 using PanicAttack.Utils;
-using ImgImporter.XNAs;
 using PanicAttack.Objects.Special;
-using JumpnBounce.Objects.Misc;
 using JumpnBounce.GUI_Stuff;
 using JumpnBounce.SaveGame;
 
@@ -50,6 +44,7 @@ namespace JumpnBounce.GameStates
 
         public static RenderTarget2D RenderTarget = null;
         static RenderTarget2D PartRenderTarget = null;
+        static RenderTarget2D BlurTarget = null;
 
         static Texture2D Texture = null;
 
@@ -296,7 +291,7 @@ namespace JumpnBounce.GameStates
 
             Current = this;
             if (RenderTarget == null)
-                RenderTarget = new RenderTarget2D(Game.GraphicsDevice, 1280, 720, 0, SurfaceFormat.Color);
+                RenderTarget = new RenderTarget2D(Game.GraphicsDevice, 1280, 720, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
             ObjectManager = new ObjectManager(Game);
 
@@ -443,7 +438,7 @@ namespace JumpnBounce.GameStates
             StatusMutex.ReleaseMutex();
 
             // A compressed map file is used first if it exists; otherwise the plain map is loaded.
-            if (File.Exists("Content\\Maps\\" + GlobalSettings.Instance.CurrentLevelName + ".compmap"))
+            if (File.Exists("Content/Maps/" + GlobalSettings.Instance.CurrentLevelName + ".compmap"))
                 Map = Tilemap.LoadCompressedMap(GlobalSettings.Instance.CurrentLevelName);
             else
                 Map = Tilemap.LoadMap(GlobalSettings.Instance.CurrentLevelName);
@@ -481,21 +476,21 @@ namespace JumpnBounce.GameStates
             {
                 WOTs = new List<WOTileset>();
 
-                if (File.Exists("Content\\Tilesets\\ObjectTileSet.xml"))
+                if (File.Exists("Content/Tilesets/ObjectTileSet.xml"))
                 {
-                    Stream wotstream = File.OpenRead("Content\\Tilesets\\ObjectTileSet.xml");
+                    Stream wotstream = File.OpenRead("Content/Tilesets/ObjectTileSet.xml");
                     WOTs.Add((WOTileset)WOTSerializer.Deserialize(wotstream));
                     wotstream.Close();
                 }
-                if (File.Exists("Content\\Tilesets\\Camera_Objects.xml"))
+                if (File.Exists("Content/Tilesets/Camera_Objects.xml"))
                 {
-                    Stream wotstream = File.OpenRead("Content\\Tilesets\\Camera_Objects.xml");
+                    Stream wotstream = File.OpenRead("Content/Tilesets/Camera_Objects.xml");
                     WOTs.Add((WOTileset)WOTSerializer.Deserialize(wotstream));
                     wotstream.Close();
                 }
-                if (File.Exists("Content\\Tilesets\\Panic_Objects.xml"))
+                if (File.Exists("Content/Tilesets/Panic_Objects.xml"))
                 {
-                    Stream wotstream = File.OpenRead("Content\\Tilesets\\Panic_Objects.xml");
+                    Stream wotstream = File.OpenRead("Content/Tilesets/Panic_Objects.xml");
                     WOTs.Add((WOTileset)WOTSerializer.Deserialize(wotstream));
                     wotstream.Close();
                 }
@@ -704,11 +699,8 @@ namespace JumpnBounce.GameStates
         {
             float deltatime = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            GraphicsDevice.RenderState.SeparateAlphaBlendEnabled = true;
-            GraphicsDevice.RenderState.AlphaBlendOperation = BlendFunction.Add;
-            GraphicsDevice.RenderState.AlphaDestinationBlend = Blend.One;
-            GraphicsDevice.RenderState.AlphaSourceBlend = Blend.One;
+            SpriteBatch.Begin(SpriteSortMode.Deferred, new BlendState { ColorSourceBlend = Blend.SourceAlpha, ColorDestinationBlend = Blend.InverseSourceAlpha,
+                AlphaBlendFunction = BlendFunction.Add, AlphaDestinationBlend = Blend.One, AlphaSourceBlend = Blend.One });
 
             float plyspeed = obj.Velocity.X;
 
@@ -770,8 +762,12 @@ namespace JumpnBounce.GameStates
             {
                 GraphicsDevice.SetRenderTarget(0, null);
                 // The texture is kept in a static field, so the next frame can draw it again as
-                // the blur layer.
+                // the blur layer; that frame draws into the other target, since a render target
+                // cannot be read while it is drawn into.
                 Texture = RenderTarget.GetTexture();
+                RenderTarget2D next = BlurTarget ?? new RenderTarget2D(GraphicsDevice, 1280, 720, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
+                BlurTarget = RenderTarget;
+                RenderTarget = next;
 
                 GraphicsDevice.Clear(new Color(LevelSettings.BackgroundColor.X, LevelSettings.BackgroundColor.Y, LevelSettings.BackgroundColor.Z, 1));
 
@@ -809,7 +805,7 @@ namespace JumpnBounce.GameStates
             {
 
                 if (PartRenderTarget == null)
-                    PartRenderTarget = new RenderTarget2D(GraphicsDevice, MapPartWidth, MapPartHeight, 1, SurfaceFormat.Color);
+                    PartRenderTarget = new RenderTarget2D(GraphicsDevice, MapPartWidth, MapPartHeight, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
                 MapParts = new List<MapPart>();
 
@@ -834,14 +830,14 @@ namespace JumpnBounce.GameStates
                     while (Game.ViewPort.Position.X < bottomright.X)
                     {
                         GraphicsDevice.SetRenderTarget(0, PartRenderTarget);
-                        GraphicsDevice.Clear(Color.TransparentBlack);
+                        GraphicsDevice.Clear(Color.Transparent);
                         Map.Position = -Game.ViewPort.Position;
 
                         if (Map.Draw(Tilesets, Game.SpriteBatch) > 0)
                         {
                             GraphicsDevice.SetRenderTarget(0, null);
 
-                            Texture2D tmp = new Texture2D(GraphicsDevice, MapPartWidth, MapPartHeight, 1, TextureUsage.None, SurfaceFormat.Color);
+                            Texture2D tmp = new Texture2D(GraphicsDevice, MapPartWidth, MapPartHeight, false, SurfaceFormat.Color);
 
                             // The render target's contents are copied into a separate texture
                             // because the render target is reused for every part.

@@ -20,4 +20,10 @@ namespace JumpnBounce.Interfaces
     {
         bool Enabled { get; set; }
     }
+    /// <summary>
+    /// Marks objects that break a breakable block they touch.
+    /// </summary>
+    interface IBreakBreakables
+    {
+    }
 }

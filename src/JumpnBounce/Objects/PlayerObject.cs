@@ -17,6 +17,7 @@ using PanicAttack.Objects.Enemies;
 using JumpnBounce.SaveGame;
 using PanicAttack.Interfaces;
 using PanicAttack.Objects.Special;
+using Bullet = PanicAttack.Objects.Enemies.Bullet;
 
 namespace JumpnBounce.Objects
 {
@@ -1012,8 +1013,8 @@ namespace JumpnBounce.Objects
             // Player colour follows the shared speed-pickup timer. It is normal when the timer has
             // run out and fully the speed colour above ColorChangeTime. Below ColorFlashTime it
             // flashes every 0.25 s. In between it blends from the change colour at ColorChangeTime
-            // to normal at ColorFlashTime.
-            if (PanicAttack.Objects.Pickups.Speed.SpeedMod.RemainingTime <= 0)
+            // to normal at ColorFlashTime. Until a speed pickup is built there is no timer.
+            if (PanicAttack.Objects.Pickups.Speed.SpeedMod == null || PanicAttack.Objects.Pickups.Speed.SpeedMod.RemainingTime <= 0)
             {
                 this.CurrentColor = PlayerObject.ColorNormal;
             }
@@ -1337,6 +1338,18 @@ namespace JumpnBounce.Objects
             public PlayerSplat(Sprite sprite)
                 : base(Vector2.Zero, sprite, "")
             {
+            }
+
+            /// <summary>
+            /// Shows the splat animation for the type where the player is, at full alpha; UpdateLogic
+            /// then fades it.
+            /// </summary>
+            public void Splat(PlayerObject player, SplatType type)
+            {
+                Position = player.Position;
+                Animation = type == SplatType.SPEED_LEFT ? "Speed_Left" : type == SplatType.SPEED_RIGHT ? "Speed_Right" : "Normal";
+                SplatColor.A = 255;
+                Sprite.GetAnimation(Animation).Start();
             }
 
             /// <summary>

@@ -231,7 +231,7 @@ namespace JumpnBounce.SaveGame
                     XmlReaderSettings settings = new XmlReaderSettings();
                     // DTD processing is turned off and no resolver is set, so the XML cannot pull
                     // in external entities.
-                    settings.ProhibitDtd = true;
+                    settings.DtdProcessing = DtdProcessing.Prohibit;
                     settings.XmlResolver = null;
                     Current = (HighScoreSave)xs.Deserialize(XmlReader.Create(stream, settings));
                     return true;

@@ -44,7 +44,7 @@ namespace JumpnBounce.Statics
         public static bool Load(string levelname)
         {
             // Levels are read as XML from a .txt file named after the level under Content\Maps.
-            string filepath = "Content\\Maps\\" + levelname + ".txt";
+            string filepath = "Content/Maps/" + levelname + ".txt";
             if (File.Exists(filepath))
             {
                 SerializableLevelSettings settings;

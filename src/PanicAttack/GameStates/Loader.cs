@@ -7,7 +7,6 @@ using JumpnBounce.SaveGame;
 using JumpnBounce.Statics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace PanicAttack.GameStates
 {

@@ -2,7 +2,6 @@ using DeRail_2D.Components.Physics;
 using DeRail_2D.Components.Objects;
 using Microsoft.Xna.Framework;
 using DeRail_2D;
-using PanicAttack.Objects.Static;
 
 namespace PanicAttack.Interfaces
 {
@@ -12,5 +11,11 @@ namespace PanicAttack.Interfaces
     interface IStopDFABlock
     {
         bool Enabled { get; set; }
+    }
+    /// <summary>
+    /// Marks solid ground that is not slope ground.
+    /// </summary>
+    interface IAmSolid
+    {
     }
 }

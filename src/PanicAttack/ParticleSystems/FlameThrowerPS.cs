@@ -1,4 +1,5 @@
 using DeRail_2D.Components.GameStates;
+using DeRail_2D.Components.Objects;
 using DeRail_2D.Components.Objects.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

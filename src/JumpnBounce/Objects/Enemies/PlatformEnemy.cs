@@ -4,7 +4,7 @@ using Sprites;
 
 namespace JumpnBounce.Objects.Enemies
 {
-    public class PlatformEnemy : Enemy, JumpnBounce.Interfaces.IMakeEnemyTurn
+    public class PlatformEnemy : Enemy, global::JumpnBounce.Interfaces.IMakeEnemyTurn
     {
         public bool Enabled { get; set; }
 

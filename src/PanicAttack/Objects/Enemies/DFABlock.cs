@@ -9,7 +9,6 @@ using PanicAttack.Interfaces;
 using DeRail_2D.Components.Update;
 using JumpnBounce.Objects;
 using DeRail_2D.Components.GameStates;
-using PanicAttack.Levels;
 
 namespace PanicAttack.Objects.Enemies
 {

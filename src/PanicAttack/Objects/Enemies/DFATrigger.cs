@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DeRail_2D.Components.Objects;
 using Microsoft.Xna.Framework;
-using DFABlock = JumpnBounce.Objects.DFABlock;
 using DeRail_2D.Components.GameStates;
 using DeRail_2D;
 using JumpnBounce.Statics;

@@ -9,7 +9,6 @@ using JumpnBounce.Statics;
 using JumpnBounce.ParticleSystems;
 using JumpnBounce.Objects.Pickups;
 using JumpnBounce;
-using JumpnBounce.Resources;
 
 using DeRail_2D;
 using DeRail_2D.Components.Physics;

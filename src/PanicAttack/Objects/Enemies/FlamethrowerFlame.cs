@@ -10,7 +10,6 @@ using JumpnBounce.ParticleSystems;
 using JumpnBounce.Objects.Pickups;
 using JumpnBounce.Objects.Enemies;
 using JumpnBounce;
-using JumpnBounce.Resources;
 
 using DeRail_2D;
 using DeRail_2D.Components.Physics;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using JumpnBounce.ParticleSystems;
 using JumpnBounce.Objects;
 using JumpnBounce;
-using JumpnBounce.Utils;
 
 namespace PanicAttack.Objects.Pickups
 {

@@ -18,6 +18,14 @@ namespace PanicAttack.Objects.Pickups
         public bool Active = false;
         public Color ColorOverlay = Color.White;
 
+        /// <summary>
+        /// Sprite ids of the pickup texts.
+        /// </summary>
+        public enum SpriteID
+        {
+            TEXT_SPEED = 544
+        }
+
         public PickupText(Vector2 position, Sprite sprite, string animation)
             : base(position, sprite, animation)
         {

@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using JumpnBounce.Objects.PlayerObject;
+using static JumpnBounce.Objects.PlayerObject;
 
 using DeRail_2D;
 using DeRail_2D.Components.Objects;

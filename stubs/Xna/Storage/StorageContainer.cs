@@ -1,0 +1,26 @@
+// Stand-in for XNA 3.1's Microsoft.Xna.Framework.Storage.StorageContainer: a folder opened by StorageDevice.
+using System;
+
+namespace Microsoft.Xna.Framework.Storage
+{
+    /// <summary>An opened save folder.</summary>
+    public class StorageContainer : IDisposable
+    {
+        /// <summary>Full path of the folder (it exists).</summary>
+        public string Path { get; private set; }
+
+        /// <summary>The device the container was opened on.</summary>
+        public StorageDevice StorageDevice { get; private set; }
+
+        internal StorageContainer(StorageDevice device, string path)
+        {
+            StorageDevice = device;
+            Path = path;
+        }
+
+        /// <summary>Nothing to release: files are written directly.</summary>
+        public void Dispose()
+        {
+        }
+    }
+}
