@@ -21,6 +21,9 @@ namespace DeRailInput
         KeyboardState keyboard, previousKeyboard;
         bool guideWasVisible;
 
+        /// <summary>Test seam: when set, Update reads this keyboard instead of the real one.</summary>
+        internal static KeyboardState? TestKeyboard;
+
         public InputHelper(Game game)
             : base(game)
         {
@@ -33,7 +36,7 @@ namespace DeRailInput
             GamePadState[] polled = new GamePadState[4];
             for (int i = 0; i < 4; i++)
                 polled[i] = GamePad.GetState((PlayerIndex)i);
-            Feed(Keyboard.GetState(), polled);
+            Feed(TestKeyboard ?? Keyboard.GetState(), polled);
             base.Update(gameTime);
         }
 

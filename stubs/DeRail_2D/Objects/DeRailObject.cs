@@ -236,14 +236,14 @@ namespace DeRail_2D.Components.Objects
         {
             if (!newBounds.Intersects(objBounds))
                 return;
-            bool allFaces = !obj.ContainsCollisionType(StaticCollisionTypes.CT_UP) && !obj.ContainsCollisionType(StaticCollisionTypes.CT_DOWN)
-                && !obj.ContainsCollisionType(StaticCollisionTypes.CT_LEFT) && !obj.ContainsCollisionType(StaticCollisionTypes.CT_RIGHT);
+            bool allFaces = !obj.ContainsCollisionType(CollisionTypes.Top) && !obj.ContainsCollisionType(CollisionTypes.Bottom)
+                && !obj.ContainsCollisionType(CollisionTypes.Left) && !obj.ContainsCollisionType(CollisionTypes.Right);
             bool[] solid =
             {
-                allFaces || obj.ContainsCollisionType(StaticCollisionTypes.CT_UP),
-                allFaces || obj.ContainsCollisionType(StaticCollisionTypes.CT_DOWN),
-                allFaces || obj.ContainsCollisionType(StaticCollisionTypes.CT_LEFT),
-                allFaces || obj.ContainsCollisionType(StaticCollisionTypes.CT_RIGHT),
+                allFaces || obj.ContainsCollisionType(CollisionTypes.Top),
+                allFaces || obj.ContainsCollisionType(CollisionTypes.Bottom),
+                allFaces || obj.ContainsCollisionType(CollisionTypes.Left),
+                allFaces || obj.ContainsCollisionType(CollisionTypes.Right),
             };
             bool[] crossed =
             {

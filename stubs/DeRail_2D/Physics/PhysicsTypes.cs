@@ -23,12 +23,12 @@ namespace DeRail_2D.Components.Physics
     }
 
     /// <summary>
-    /// Collision flags. CT_WORLD makes an object an obstacle; Top/Bottom/Left/Right (the same
-    /// values as StaticCollisionTypes.CT_UP/CT_DOWN/CT_LEFT/CT_RIGHT) name its solid faces, and an
-    /// obstacle with none of them is solid on every face. CT_SPECIAL1/CT_SPECIAL2 make it a slope
-    /// falling to the right/left. Top is also the player's CT_NORMAL and Bottom the bullet's
-    /// CT_ABOVE_BG_3, so PlayerObject.CollideWithBullet finds CT_UP on the player and CT_DOWN on
-    /// the bullet it is resolving.
+    /// Collision flags. CT_WORLD makes an object an obstacle; Top/Bottom/Left/Right name its solid
+    /// faces (Top = StaticCollisionTypes.CT_DOWN, solid from above; Bottom = CT_UP; Left = CT_LEFT;
+    /// Right = CT_RIGHT), and an obstacle with none of them is solid on every face.
+    /// CT_SPECIAL1/CT_SPECIAL2 make it a slope falling to the right/left. Bottom is also the
+    /// player's CT_NORMAL and Top the bullet's CT_ABOVE_BG_3, so PlayerObject.CollideWithBullet
+    /// finds CT_UP on the player and CT_DOWN on the bullet it is resolving.
     /// </summary>
     public enum CollisionTypes
     {
@@ -36,9 +36,9 @@ namespace DeRail_2D.Components.Physics
         NONE = CT_NONE,
         CT_WORLD = 1,
         Top = 2,
-        CT_NORMAL = Top,
+        CT_ABOVE_BG_3 = Top,
         Bottom = 3,
-        CT_ABOVE_BG_3 = Bottom,
+        CT_NORMAL = Bottom,
         Left = 4,
         Right = 5,
         CT_FG1 = 6,
@@ -71,8 +71,8 @@ namespace DeRail_2D.Components.Physics
     public static class StaticCollisionTypes
     {
         public const CollisionTypes CT_WORLD = CollisionTypes.CT_WORLD;
-        public const CollisionTypes CT_UP = CollisionTypes.Top;
-        public const CollisionTypes CT_DOWN = CollisionTypes.Bottom;
+        public const CollisionTypes CT_UP = CollisionTypes.Bottom;
+        public const CollisionTypes CT_DOWN = CollisionTypes.Top;
         public const CollisionTypes CT_LEFT = CollisionTypes.Left;
         public const CollisionTypes CT_RIGHT = CollisionTypes.Right;
     }

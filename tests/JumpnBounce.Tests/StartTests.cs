@@ -1,0 +1,27 @@
+using DeRail_2D.Components.GUI;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace JumpnBounce.Tests
+{
+    [Collection("Game")]
+    public class StartTests
+    {
+        readonly GameFixture game;
+
+        public StartTests(GameFixture fixture)
+        {
+            game = fixture;
+        }
+
+        [Fact]
+        public void LoaderLeadsThroughTheTitleScreenToTheMainMenu()
+        {
+            Assert.True(game.RunUntil(() => GUI.Current != null && GUI.Current.Name == "Start"));
+            game.Press(Keys.Enter);
+            Assert.Equal("MainMenu", GUI.Current.Name);
+            Assert.Equal("00000", ((DeRail_2D.Components.GUI.Controls.GUILabel)GUI.Current.GetControl("lblDeathCount")).Caption);
+            Assert.False(GUI.Current.GetControl("btnDirector").CanHaveFocus);
+        }
+    }
+}
