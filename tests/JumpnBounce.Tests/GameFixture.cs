@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using DeRail_2D.Components.GameStates;
+using DeRail_2D.Components.GUI;
 using DeRailInput;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -59,6 +60,29 @@ namespace JumpnBounce.Tests
         {
             Game.RunOneFrame();
             RunMainThreadWork.Invoke(null, null);
+        }
+
+        /// <summary>Gets past the title screen if needed and opens the main menu as its state does.</summary>
+        public void ToMainMenu()
+        {
+            Assert.True(RunUntil(() => global::JumpnBounce.GameStates.MainMenu.SelectedController || (GUI.Current != null && GUI.Current.Name == "Start")));
+            if (!global::JumpnBounce.GameStates.MainMenu.SelectedController)
+                Press(Keys.Enter);
+            GameState.Activate("MainMenu");
+            Assert.True(RunUntil(() => InState("MainMenu") && GUI.Current != null && GUI.Current.Name == "MainMenu"), Describe());
+        }
+
+        /// <summary>Focuses a control of the current screen and presses A (Space) on it.</summary>
+        public void PressControl(string name)
+        {
+            GUI.Current.SetFocus(name);
+            Press(Keys.Space);
+        }
+
+        public string Describe()
+        {
+            GameState s = GameState.Current;
+            return (s == null ? "no state" : s.Name + " loaded " + s.DoneLoading + " alpha " + s.LoadingScreenAlpha) + ", GUI " + (GUI.Current == null ? "none" : GUI.Current.Name);
         }
 
         public bool InState(string name)

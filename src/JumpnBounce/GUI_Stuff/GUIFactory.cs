@@ -372,6 +372,7 @@ namespace JumpnBounce.GUI_Stuff
 			SoundManager.StopCue(LevelSettings.MusicCue, control);
 			SoundManager.PlayCue("QuitGame_1", control);
 			SoundManager.PlayCue("MenuConfirm_1", control);
+			DeRailGame.Instance.Paused = false;
             if (GameState.Current != null)
 				GameState.DeleteState(GameState.Current.Name);
 			GameState.Activate("MainMenu");
@@ -731,8 +732,17 @@ namespace JumpnBounce.GUI_Stuff
             }
         }
 
+        /// <summary>
+        /// Opens the table of the run's list in game mode, where the last run shows in red and A
+        /// returns to the main menu.
+        /// </summary>
         public static void StartHighscoreTable(object o)
         {
+            if (!GameState.GameStateExists("HighScores"))
+                new HighScoreTable(DeRailGame.Instance);
+            HighScoreTable.IsDirectorsCut = GlobalSettings.Instance.IsDirectorsCut;
+            HighScoreTable.InGame = true;
+            GameState.Activate("HighScores");
         }
 
         protected static void HighScoreStartAsk()

@@ -91,8 +91,8 @@ namespace JumpnBounce.GameStates
 		protected void UpdateList()
 		{
 			BestTime = null;
-			HighScoreSave.Current.DCHighScores.Sort();
-			HighScoreSave.Current.HighScores.Sort();
+			HighScoreSave.Current.DCHighScores.ForEach(runs => runs.Sort());
+			HighScoreSave.Current.HighScores.ForEach(runs => runs.Sort());
 			// The best run is the one with the smallest CurrentTime, and on a tie the earliest
 			// entry is kept. An empty list leaves BestTime null.
 			foreach (PuzzleRun pr in IsDirectorsCut ? HighScoreSave.Current.DCHighScores[GlobalSettings.Instance.CurrentLevel] : HighScoreSave.Current.HighScores[GlobalSettings.Instance.CurrentLevel])
@@ -181,7 +181,7 @@ namespace JumpnBounce.GameStates
 			if (GUI.Current == null || GUI.Current.Name != (IsDirectorsCut ? "DirectorsCutHighscores" : "Highscores"))
 				GUI.ActivateGUI(IsDirectorsCut ? "DirectorsCutHighscores" : "Highscores");
 
-			HighScoreSave.Current.HighScores.Sort();
+			HighScoreSave.Current.HighScores.ForEach(runs => runs.Sort());
 
 			// From the menu, shoulder buttons, A, left or right toggle the mode and B or Back
 			// leave. In game, only A leaves.

@@ -160,6 +160,8 @@ namespace JumpnBounce.GameStates
                 PuzzleRun.Current.CurrentTime = new TimeSpan((99 * 60 + 59) * 10000000L + 9999999);
 
             bool DC = GlobalSettings.Instance.IsDirectorsCut;
+            // Finishing the last level of the list ends the game in PostUpdateLogic.
+            EndGame = !GlobalSettings.Instance.LevelExist();
 
             var highscore = (DC ? HighScoreSave.Current.DCGhost : HighScoreSave.Current.Ghost)[GlobalSettings.Instance.CurrentLevel];
 
@@ -1082,6 +1084,27 @@ namespace JumpnBounce.GameStates
                    Game.Content.Load<Texture2D>("Particles\\playerparticle"));
             }
 
+            // The trail of horizontal enemies, the splat, and the pickup effects keyed by 1 (extra
+            // ball) and by the five extra-points values; the sizes suit the placeholder textures.
+            DeRail_2D.Content.DeRailContentManager content = (DeRail_2D.Content.DeRailContentManager)Game.Content;
+            if (EnemyPS.GetSystem() == null)
+            {
+                Effect particleShader = Game.Content.Load<Effect>("Shaders\\Particles");
+
+                new EnemyPS(GraphicsDevice, particleShader.Clone(GraphicsDevice), content.LoadTexture("Particles\\enemyparticle", 16, 16));
+                new SplatPS(GraphicsDevice, particleShader.Clone(GraphicsDevice), content.LoadTexture("Particles\\splat", 48, 48));
+            }
+            List<int> pickupIds = new List<int> { 1, GlobalSettings.Instance.ExtraPointsValue_1, GlobalSettings.Instance.ExtraPointsValue_2,
+                GlobalSettings.Instance.ExtraPointsValue_3, GlobalSettings.Instance.ExtraPointsValue_4, GlobalSettings.Instance.ExtraPointsValue_5 };
+            foreach (int id in pickupIds)
+            {
+                if (PickupPS.GetSystem(id) == null)
+                    new PickupPS(GraphicsDevice, Game.Content.Load<Effect>("Shaders\\Particles").Clone(GraphicsDevice), content.LoadTexture("Particles\\pickup", 4, 4), id);
+                ObjectManager.RegisterObject(PickupPS.GetSystem(id));
+            }
+            ObjectManager.RegisterObject(EnemyPS.GetSystem());
+            ObjectManager.RegisterObject(SplatPS.GetSystem());
+
             ObjectManager.RegisterObject(ParticleSystems.PlayerPS.GetSystem());
 
             ObjectManager.RegisterObject(ParticleSystems.BreakablePS.GetSystem(20));
@@ -1096,6 +1119,9 @@ namespace JumpnBounce.GameStates
             // Flushing removes particles left over from an earlier level.
             BreakablePS.FlushAll();
             PlayerPS.GetSystem().Flush();
+            PickupPS.FlushAll();
+            EnemyPS.GetSystem().Flush();
+            SplatPS.GetSystem().Flush();
         }
         #endregion Particlesystem
     }

@@ -93,8 +93,11 @@ namespace PanicAttack.Objects.Enemies
                 if (Delay <= 0)
                 {
                     // Movement and the countdown run only while Active; Delay counts down in
-                    // seconds of game time.
-                    Position += Velocity * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                    // seconds of game time. The move is checked, so Collide can stop the block on
+                    // a stopper and break breakables.
+                    Vector2 newPos = Position + Velocity * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                    ObjectManager.CollisionCheck(this, ref newPos, ref Velocity);
+                    Position = newPos;
 
                     SolidPart.Position = Position;
 
