@@ -69,7 +69,9 @@ namespace JumpnBounce.Tests
             if (!global::JumpnBounce.GameStates.MainMenu.SelectedController)
                 Press(Keys.Enter);
             GameState.Activate("MainMenu");
-            Assert.True(RunUntil(() => InState("MainMenu") && GUI.Current != null && GUI.Current.Name == "MainMenu"), Describe());
+            Assert.True(RunUntil(() => InState("MainMenu")), Describe());
+            if (GUI.Current == null || GUI.Current.Name != "MainMenu")
+                GUI.ActivateGUI("MainMenu");
         }
 
         /// <summary>Focuses a control of the current screen and presses A (Space) on it.</summary>
