@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DeRail_2D.Components.GUI;
+using JumpnBounce.GameStates;
 using JumpnBounce.SaveGame;
+using PanicAttack.Utils;
 using JumpnBounce.Statics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -77,6 +79,25 @@ namespace JumpnBounce.Tests
             (int[] levels, int[] dcLevels) = Finish(0, 5, true);
             Assert.Equal(new[] { 0 }, dcLevels);
             Assert.True(SaveGame.SaveGame.Current.DirectorsCutUnlocked);
+        }
+
+        [Fact]
+        public void AFasterRunReplacesTheGhostAndASlowerOneDoesNot()
+        {
+            PuzzleState level = game.StartLevel(0);
+            game.Frames(30);
+            Assert.True(level.PlayerRecorder.Positions.Count > 0);
+            ObjectRecorder slower = new ObjectRecorder(), faster = new ObjectRecorder();
+            slower.Positions.Add(new ObjectRecorder.PositionEntry(100f, Vector2.Zero));
+            faster.Positions.Add(new ObjectRecorder.PositionEntry(0.01f, Vector2.Zero));
+
+            HighScoreSave.Current.Ghost[0] = slower;
+            level.NextLevel();
+            Assert.Same(level.PlayerRecorder, HighScoreSave.Current.Ghost[0]);
+
+            HighScoreSave.Current.Ghost[0] = faster;
+            level.NextLevel();
+            Assert.Same(faster, HighScoreSave.Current.Ghost[0]);
         }
 
         [Fact]

@@ -74,6 +74,22 @@ namespace JumpnBounce.Tests
                 GUI.ActivateGUI("MainMenu");
         }
 
+        /// <summary>Starts a normal level from the level select and runs until its countdown is over.</summary>
+        public global::JumpnBounce.GameStates.PuzzleState StartLevel(int level)
+        {
+            ToMainMenu();
+            global::JumpnBounce.Statics.GlobalSettings.Instance.IsDirectorsCut = false;
+            global::JumpnBounce.Statics.GlobalSettings.Instance.CurrentLevel = level;
+            if (!global::JumpnBounce.SaveGame.SaveGame.Current.LevelsUnlocked.ContainsKey(level))
+                global::JumpnBounce.SaveGame.SaveGame.Current.LevelsUnlocked.Add(level, new global::JumpnBounce.SaveGame.SaveGame.LevelUnlocks(level, false));
+            PressControl("btnContinue");
+            Assert.True(RunUntil(() => InState("LevelSelect")));
+            Press(Keys.Space);
+            string name = global::JumpnBounce.Statics.GlobalSettings.Instance.Levels[level];
+            Assert.True(RunUntil(() => InState(name) && global::JumpnBounce.GameStates.PuzzleState.Current.CountdownTime <= 0, 1000), Describe());
+            return global::JumpnBounce.GameStates.PuzzleState.Current;
+        }
+
         /// <summary>Focuses a control of the current screen and presses A (Space) on it.</summary>
         public void PressControl(string name)
         {
