@@ -39,6 +39,10 @@ namespace JumpnBounce.ParticleSystems
         public override void Update(float deltaT)
         {
             base.Update(deltaT);
+            // Fades out at alphaVelocity per second, so the flash is gone after a quarter second.
+            Alpha -= alphaVelocity * deltaT;
+            if (Alpha <= 0)
+                Kill();
         }
     }
 }

@@ -1,0 +1,281 @@
+using System.Linq;
+using DeRail_2D;
+using DeRail_2D.Components.GameStates;
+using DeRail_2D.Components.Objects;
+using JumpnBounce.GameStates;
+using JumpnBounce.Objects;
+using JumpnBounce.Objects.Enemies;
+using JumpnBounce.Objects.Pickups;
+using JumpnBounce.ParticleSystems;
+using JumpnBounce.SaveGame;
+using JumpnBounce.Statics;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using PanicAttack.Objects.Enemies;
+using PanicAttack.Objects.Pickups;
+using PanicAttack.Objects.Special;
+using Xunit;
+
+namespace JumpnBounce.Tests
+{
+    /// <summary>
+    /// The level objects, as the maps spawn them, meeting the player through the collision flow.
+    /// </summary>
+    [Collection("Game")]
+    public class ObjectTests : System.IDisposable
+    {
+        readonly GameFixture game;
+
+        public ObjectTests(GameFixture fixture)
+        {
+            game = fixture;
+        }
+
+        static PlayerObject Player
+        {
+            get { return PlayerObject.Current; }
+        }
+
+        /// <summary>Starts a level as the level select does, without the countdown.</summary>
+        PuzzleState Play(string level)
+        {
+            game.ToMainMenu();
+            GlobalSettings.Instance.IsDirectorsCut = GlobalSettings.Instance.DirectorsCut.Contains(level);
+            GlobalSettings.Instance.CurrentLevel = (GlobalSettings.Instance.IsDirectorsCut ? GlobalSettings.Instance.DirectorsCut : GlobalSettings.Instance.Levels).IndexOf(level);
+            GlobalSettings.Instance.LevelName = level;
+            if (GameState.GameStateExists(level))
+                GameState.DeleteState(level);
+            new PuzzleRun(true);
+            new PuzzleState(DeRailGame.Instance, level, true, false);
+            Assert.True(game.RunUntil(() => game.InState(level)));
+            game.Frames(20);
+            return PuzzleState.Current;
+        }
+
+        /// <summary>The level's state leaves the registry (the next activation ends it) and normal mode is back.</summary>
+        public void Dispose()
+        {
+            if (GameState.Current is PuzzleState)
+                GameState.DeleteState(GameState.Current.Name);
+            GlobalSettings.Instance.IsDirectorsCut = false;
+            GlobalSettings.Instance.CurrentLevel = 0;
+        }
+
+        static T[] All<T>()
+        {
+            return PuzzleState.Current.ObjectManager.Objects.OfType<T>().ToArray();
+        }
+
+        /// <summary>Puts the player at pos, held there (no gravity) until Drop.</summary>
+        static void Hover(float x, float y)
+        {
+            Player.Position = new Vector2(x, y);
+            Player.Velocity = Vector2.Zero;
+            Player.DisabledPhysicTime = 1000;
+        }
+
+        static void Drop()
+        {
+            Player.DisabledPhysicTime = 0;
+        }
+
+        static Vector2 Centre(DeRailObject obj)
+        {
+            return new Vector2(obj.TransformedBoundingRectangle.Center.X, obj.TransformedBoundingRectangle.Center.Y);
+        }
+
+        [Theory]
+        [InlineData(typeof(HorizontalEnemy), true)]
+        [InlineData(typeof(VerticalEnemy), false)]
+        [InlineData(typeof(RollingEnemy), true)]
+        [InlineData(typeof(WaypointEnemy), true)]
+        public void EnemyTurnsAndKillsOnTouch(System.Type type, bool horizontal)
+        {
+            PuzzleState state = Play("Level4");
+            Enemy enemy = All<Enemy>().First(e => e.GetType() == type);
+            Hover(enemy.Position.X, enemy.Position.Y - 200);
+            game.Frames(2);
+            float start = horizontal ? enemy.Velocity.X : enemy.Velocity.Y;
+            Assert.True(game.RunUntil(() => (horizontal ? enemy.Velocity.X : enemy.Velocity.Y) * start < 0, 600));
+
+            // Away from what it turned at, then onto it.
+            game.Frames(20);
+            Hover(enemy.Position.X, enemy.Position.Y);
+            game.Frames(2);
+            Assert.True(state.Reset);
+        }
+
+        [Fact]
+        public void HorizontalEnemyOnTheWalkwayTurnsAtInvisibleEnemies()
+        {
+            Play("Level4");
+            HorizontalEnemy enemy = All<HorizontalEnemy>().OrderBy(e => e.Position.Y).First();
+            InvisibleEnemy[] markers = All<InvisibleEnemy>();
+            Hover(enemy.Position.X, enemy.Position.Y - 200);
+            game.Frames(400);
+            Assert.InRange(enemy.Position.X, markers.Min(m => m.Position.X), markers.Max(m => m.Position.X));
+        }
+
+        [Fact]
+        public void JawsCloseWhenThePlayerCrossesTheirTrigger()
+        {
+            Play("Level5");
+            JawTrigger trigger = All<JawTrigger>().Single();
+            JawPart upper = All<JawPart>().Single(j => !j.JawLower), lower = All<JawPart>().Single(j => j.JawLower);
+            Hover(trigger.Position.X, trigger.Position.Y);
+            game.Frames(2);
+            Hover(trigger.Position.X - 100, trigger.Position.Y);
+            Assert.True(game.RunUntil(() => lower.Position.Y - upper.Position.Y <= 20, 120));
+            Assert.False(upper.ShouldMove || lower.ShouldMove);
+        }
+
+        [Fact]
+        public void DeathFromAboveDropsEveryBlockOntoAStopper()
+        {
+            Play("Level5");
+            DFATrigger trigger = All<DFATrigger>().Single();
+            DFABlock[] blocks = All<DFABlock>();
+            Hover(trigger.TransformedBoundingRectangle.Center.X, trigger.TransformedBoundingRectangle.Center.Y);
+            game.Frames(2);
+            Hover(trigger.Position.X - 200, trigger.Position.Y);
+            Assert.True(game.RunUntil(() => blocks.All(b => b.Active && b.Delay <= 0 && b.Velocity.Y == 0), 600));
+            int top = All<DFABlockStopper>().Min(s => s.TransformedBoundingRectangle.Top);
+            Assert.All(blocks, b => Assert.Equal(top, b.TransformedBoundingRectangle.Bottom));
+        }
+
+        [Fact]
+        public void BulletFiresInViewAndCanBeBouncedOn()
+        {
+            Play("Level5");
+            Bullet bullet = All<Bullet>().Single(b => b.BulletDirection == 0);
+            Assert.True(bullet.Active);
+            Assert.True(bullet.Velocity.X < 0);
+            Hover(bullet.Position.X, bullet.Position.Y - 10);
+            Drop();
+            Assert.True(game.RunUntil(() => Player.Velocity.Y < 0, 60));
+            Assert.Equal(GlobalSettings.Instance.BulletDeathSpeed, bullet.Velocity.Y);
+            Assert.False(PuzzleState.Current.Reset);
+        }
+
+        [Fact]
+        public void FlameKillsOnlyWhileItBurns()
+        {
+            PuzzleState state = Play("Level5");
+            FlamethrowerFlame flame = All<FlamethrowerFlame>().First();
+            Hover(Centre(flame).X, Centre(flame).Y);
+            Assert.False(flame.Active);
+            game.Frames(2);
+            Assert.False(state.Reset);
+            Assert.True(game.RunUntil(() => state.Reset, 60 * 6));
+            Assert.True(flame.Active);
+        }
+
+        [Fact]
+        public void SpeedPickupIsCollectedOnceAndSpeedsThePlayerUp()
+        {
+            Play("DC1");
+            Speed pickup = All<Speed>().Single();
+            Hover(Centre(pickup).X, Centre(pickup).Y);
+            game.Frames(2);
+            Assert.False(pickup.Enabled);
+            Assert.Contains(Speed.SpeedMod, Player.SpeedMods);
+            Assert.Equal(Player.BaseSpeed + GlobalSettings.Instance.SpeedPickupIncrease, Player.Speed, 0);
+            Assert.True(pickup.Text.Active);
+            float left = Speed.SpeedMod.RemainingTime;
+            Hover(Centre(pickup).X + 1, Centre(pickup).Y);
+            game.Frames(2);
+            Assert.True(Speed.SpeedMod.RemainingTime < left);
+        }
+
+        [Fact]
+        public void PointsExtraBallAndBoostPickupsTakeEffect()
+        {
+            Play("DC1");
+            int[] values = { GlobalSettings.Instance.ExtraPointsValue_1, GlobalSettings.Instance.ExtraPointsValue_2, GlobalSettings.Instance.ExtraPointsValue_3,
+                GlobalSettings.Instance.ExtraPointsValue_4, GlobalSettings.Instance.ExtraPointsValue_5 };
+            ExtraPoints[] points = All<ExtraPoints>();
+            Assert.Equal(5, points.Length);
+            for (int i = 0; i < 5; i++)
+            {
+                Hover(Centre(points[i]).X, Centre(points[i]).Y);
+                game.Frames(2);
+                Assert.False(points[i].Enabled);
+                Assert.Contains(PickupPS.GetSystem(values[i]).Particles, p => p.Alive);
+            }
+
+            Boost boost = All<Boost>().Single();
+            Hover(Centre(boost).X, Centre(boost).Y);
+            game.Frames(1);
+            Assert.Equal(GlobalSettings.Instance.BoostLevel4, Player.BoostTime);
+
+            Play("Level4");
+            ExtraBall ball = All<ExtraBall>().Single();
+            Hover(Centre(ball).X, Centre(ball).Y);
+            game.Frames(2);
+            Assert.False(ball.Enabled);
+            Assert.Contains(PickupPS.GetSystem(1).Particles, p => p.Alive);
+        }
+
+        [Fact]
+        public void SmashBreaksABreakableBlock()
+        {
+            Play("DC1");
+            BreakableBlock block = All<BreakableBlock>().Single(b => b.Sprite.SID == 26);
+            Hover(Centre(block).X, block.Position.Y - 40);
+            Drop();
+            game.Press(Keys.Escape);
+            Assert.True(game.RunUntil(() => !block.Enabled, 60));
+            Assert.Contains(BreakablePS.GetSystem(26).Particles, p => p.Alive);
+            Assert.True(All<BreakableBlock>().Single(b => b.Sprite.SID == 25).Enabled);
+        }
+
+        [Fact]
+        public void CheckpointBecomesTheRespawnPoint()
+        {
+            PuzzleState state = Play("Level4");
+            Checkpoint checkpoint = All<Checkpoint>().Single();
+            Hover(Centre(checkpoint).X, Centre(checkpoint).Y);
+            game.Frames(2);
+            Assert.True(PuzzleRun.Current.HasCheckpoint);
+            Assert.Equal(Centre(checkpoint), PuzzleRun.Current.Checkpoint);
+
+            HorizontalEnemy enemy = All<HorizontalEnemy>().First();
+            Hover(enemy.Position.X, enemy.Position.Y);
+            Assert.True(game.RunUntil(() => state.Reset, 10));
+            Assert.True(game.RunUntil(() => !state.Reset, 120));
+            // Respawned there; at most one step of gravity since.
+            Assert.Equal(PuzzleRun.Current.Checkpoint.X, Player.Position.X);
+            Assert.InRange(Player.Position.Y, PuzzleRun.Current.Checkpoint.Y, PuzzleRun.Current.Checkpoint.Y + 2);
+        }
+
+        [Fact]
+        public void TrampolineLaunchesThePlayerUp()
+        {
+            Play("DC1");
+            Trampoline trampoline = All<Trampoline>().First();
+            Hover(Centre(trampoline).X, trampoline.Position.Y - 20);
+            Drop();
+            // Faster up than any bounce off the ground.
+            Assert.True(game.RunUntil(() => Player.Velocity.Y < -GlobalSettings.Instance.JumpAbility - 100, 60));
+            Assert.Equal("Hit", trampoline.Animation);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void SpeedTubeLaunchesThePlayerItsWay(bool right)
+        {
+            Play("DC1");
+            SpeedTube tube = All<SpeedTube>().Single(t => t.RightSpeedTube == right);
+            Hover(Centre(tube).X, Centre(tube).Y);
+            Drop();
+            float launch = Player.Speed + GlobalSettings.Instance.SpeedTubeSpeed.X;
+            Assert.True(game.RunUntil(() => System.Math.Abs(Player.Velocity.X) >= launch - 1, 30));
+            Assert.Equal(right, Player.Velocity.X > 0);
+            game.Frames(10);
+            Assert.Null(Player.SpeedTubeHit);
+            Assert.Equal(right, Player.Position.X > tube.Position.X + 64);
+            Assert.Equal(!right, Player.Position.X < tube.Position.X);
+        }
+    }
+}
