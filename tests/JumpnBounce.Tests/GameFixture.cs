@@ -68,6 +68,8 @@ namespace JumpnBounce.Tests
             Assert.True(RunUntil(() => global::JumpnBounce.GameStates.MainMenu.SelectedController || (GUI.Current != null && GUI.Current.Name == "Start")));
             if (!global::JumpnBounce.GameStates.MainMenu.SelectedController)
                 Press(Keys.Enter);
+            // As leaving a paused level through its menu does.
+            Game.Paused = false;
             GameState.Activate("MainMenu");
             Assert.True(RunUntil(() => InState("MainMenu")), Describe());
             if (GUI.Current == null || GUI.Current.Name != "MainMenu")
