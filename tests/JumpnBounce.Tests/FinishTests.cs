@@ -101,6 +101,26 @@ namespace JumpnBounce.Tests
         }
 
         [Fact]
+        public void NextLevelStartsTheFollowingLevelWithANewRunAndItsCountdown()
+        {
+            PuzzleState level = game.StartLevel(0);
+            PuzzleRun finished = PuzzleRun.Current;
+            level.NextLevel();
+            Assert.True(game.RunUntil(() => GUI.Current != null && GUI.Current.Name.StartsWith("Level"), 300));
+            if (GUI.Current.Name == "LevelUnlocked")
+                game.PressControl("btnContinue");
+            Type("Ann\r");
+            game.Frames(1);
+            Assert.Equal("LevelComplete", GUI.Current.Name);
+
+            game.PressControl("btnNextLevel");
+            Assert.True(game.RunUntil(() => GUI.Current != null && GUI.Current.Name == "Countdown", 1000), game.Describe());
+            Assert.Equal("Level2", GlobalSettings.Instance.CurrentLevelName);
+            Assert.NotSame(finished, PuzzleRun.Current);
+            Assert.Equal(1, PuzzleRun.Current.CurrentLevel);
+        }
+
+        [Fact]
         public void ATopFiveRunIsNamedAndSortedIn()
         {
             List<PuzzleRun> runs = Enumerable.Range(1, 5).Select(i => new PuzzleRun { Gamertag = "R" + i, CurrentTime = TimeSpan.FromSeconds(i * 20), CurrentLevel = 1 }).ToList();

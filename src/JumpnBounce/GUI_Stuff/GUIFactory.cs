@@ -372,7 +372,6 @@ namespace JumpnBounce.GUI_Stuff
 			SoundManager.StopCue(LevelSettings.MusicCue, control);
 			SoundManager.PlayCue("QuitGame_1", control);
 			SoundManager.PlayCue("MenuConfirm_1", control);
-			DeRailGame.Instance.Paused = false;
             if (GameState.Current != null)
 				GameState.DeleteState(GameState.Current.Name);
 			GameState.Activate("MainMenu");

@@ -294,6 +294,10 @@ namespace DeRail_2D.Components.GameStates
             current = this;
             LoadingScreenAlpha = 1f;
             loadingDrawnWhenDone = false;
+            // A new state starts unpaused and does not see the press that switched to it.
+            Game.Paused = false;
+            if (DeRailInput.InputHelper.Instance != null)
+                DeRailInput.InputHelper.Instance.Refresh();
 
             PreLoad();
 
