@@ -45,6 +45,9 @@ namespace JumpnBounce.GameStates
         public static RenderTarget2D RenderTarget = null;
         static RenderTarget2D PartRenderTarget = null;
         static RenderTarget2D BlurTarget = null;
+        // Alpha blending that keeps the target's alpha at one while the blur is composited.
+        static readonly BlendState BlurBlend = new BlendState { ColorSourceBlend = Blend.SourceAlpha, ColorDestinationBlend = Blend.InverseSourceAlpha,
+            AlphaBlendFunction = BlendFunction.Add, AlphaDestinationBlend = Blend.One, AlphaSourceBlend = Blend.One };
 
         static Texture2D Texture = null;
 
@@ -701,8 +704,7 @@ namespace JumpnBounce.GameStates
         {
             float deltatime = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            SpriteBatch.Begin(SpriteSortMode.Deferred, new BlendState { ColorSourceBlend = Blend.SourceAlpha, ColorDestinationBlend = Blend.InverseSourceAlpha,
-                AlphaBlendFunction = BlendFunction.Add, AlphaDestinationBlend = Blend.One, AlphaSourceBlend = Blend.One });
+            SpriteBatch.Begin(SpriteSortMode.Deferred, BlurBlend);
 
             float plyspeed = obj.Velocity.X;
 
