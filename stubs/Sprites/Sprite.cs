@@ -1,10 +1,10 @@
 // Stand-in for the studio's unpublished sprite/tile engine: sprite definitions, drawing and loading (written from the game's callers).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using static Sprites.DataFile;
 using DeRail_2D.Content;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -193,19 +193,6 @@ namespace Sprites
                 }).ToArray();
                 animations.Add(new SpriteAnimation(def, resolved));
             }
-        }
-
-        static string Attr(XElement e, string name, string file)
-        {
-            XAttribute a = e.Attribute(name);
-            if (a == null)
-                throw new InvalidDataException(file + ": <" + e.Name + "> lacks " + name);
-            return a.Value;
-        }
-
-        static int Int(XElement e, string name, string file)
-        {
-            return int.Parse(Attr(e, name, file), CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,10 +1,10 @@
 // Stand-in for the studio's unpublished sprite/tile engine: tile maps, layers and tiles (written from the game's callers).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Xml.Linq;
+using static Sprites.DataFile;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -118,19 +118,6 @@ namespace Tilesets
             }
             batch.End();
             return drawn;
-        }
-
-        static string Attr(XElement e, string name, string file)
-        {
-            XAttribute a = e.Attribute(name);
-            if (a == null)
-                throw new InvalidDataException(file + ": <" + e.Name + "> lacks " + name);
-            return a.Value;
-        }
-
-        static float Num(XElement e, string name, string file)
-        {
-            return float.Parse(Attr(e, name, file), CultureInfo.InvariantCulture);
         }
     }
 }

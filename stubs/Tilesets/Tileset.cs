@@ -1,9 +1,9 @@
 // Stand-in for the studio's unpublished sprite/tile engine: visual tilesets (written from the game's callers).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Xml.Linq;
+using static Sprites.DataFile;
 using DeRail_2D.Content;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -56,19 +56,6 @@ namespace Tilesets
         internal Rectangle SourceRect(int id)
         {
             return new Rectangle(id % Columns * SourceSize.X, id / Columns * SourceSize.Y, SourceSize.X, SourceSize.Y);
-        }
-
-        static string Attr(XElement e, string name, string file)
-        {
-            XAttribute a = e.Attribute(name);
-            if (a == null)
-                throw new InvalidDataException(file + ": <" + e.Name + "> lacks " + name);
-            return a.Value;
-        }
-
-        static int Int(XElement e, string name, string file)
-        {
-            return int.Parse(Attr(e, name, file), CultureInfo.InvariantCulture);
         }
     }
 }
