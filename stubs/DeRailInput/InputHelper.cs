@@ -41,7 +41,7 @@ namespace DeRailInput
         }
 
         /// <summary>
-        /// One input frame with the given states (Update passes the polled ones; tests call it directly).
+        /// One input frame with the given states (Update passes the polled ones).
         /// While the Guide overlay is shown it has the input, so nothing is seen; the frame it closes gives no presses.
         /// </summary>
         internal void Feed(KeyboardState keyboardState, GamePadState[] padStates)

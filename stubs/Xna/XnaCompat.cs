@@ -2,10 +2,10 @@
 namespace Microsoft.Xna.Framework.Graphics
 {
     /// <summary>XNA 3.1 sprite blend mode.</summary>
-    public enum SpriteBlendMode { None, AlphaBlend, Additive }
+    public enum SpriteBlendMode { AlphaBlend }
 
     /// <summary>XNA 3.1 render state saving; XNA 4.0 has nothing to restore, so it is ignored.</summary>
-    public enum SaveStateMode { None, SaveState }
+    public enum SaveStateMode { SaveState }
 
     /// <summary>XNA 3.1 calls mapped onto the XNA 4.0 API.</summary>
     public static class XnaCompat
@@ -13,9 +13,7 @@ namespace Microsoft.Xna.Framework.Graphics
         /// <summary>XNA 3.1 Begin: AlphaBlend keeps non-premultiplied blending, as 3.1 did.</summary>
         public static void Begin(this SpriteBatch batch, SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode)
         {
-            BlendState blend = blendMode == SpriteBlendMode.Additive ? BlendState.Additive
-                : blendMode == SpriteBlendMode.None ? BlendState.Opaque : BlendState.NonPremultiplied;
-            batch.Begin(sortMode, blend);
+            batch.Begin(sortMode, BlendState.NonPremultiplied);
         }
 
         /// <summary>XNA 3.1 indexed render target; only index 0 exists here.</summary>

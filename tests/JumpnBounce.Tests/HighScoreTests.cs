@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DeRail_2D.Components.GameStates;
 using DeRail_2D.Components.GUI;
 using DeRail_2D.Components.GUI.Controls;
 using JumpnBounce.GameStates;
+using JumpnBounce.Objects;
 using JumpnBounce.SaveGame;
 using JumpnBounce.Statics;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -54,22 +58,31 @@ namespace JumpnBounce.Tests
         }
 
         [Fact]
-        public void TheEndingCinematicRunsItsScriptAndEndsInTheTable()
+        public void FinishingTheLastLevelPlaysTheEndingThenTheTable()
         {
             game.ToMainMenu();
-            GlobalSettings.Instance.IsDirectorsCut = false;
-            GlobalSettings.Instance.CurrentLevel = 0;
-            if (GameState.GameStateExists("MainGame_End"))
-                GameState.DeleteState("MainGame_End");
-            new Cinematic("MainGame_End");
-            GameState.Activate("MainGame_End");
+            // Only the bought game unlocks its way to the last level.
+            Guide.IsTrialMode = false;
+            try
+            {
+                new SaveGame.SaveGame();
+                PuzzleState level = game.StartLevel(GlobalSettings.Instance.Levels.Count - 1);
+                game.Frames(20);
+                LevelEnd end = level.ObjectManager.Objects.OfType<LevelEnd>().Single();
+                PlayerObject.Current.Position = new Vector2(end.TransformedBoundingRectangle.Center.X, end.TransformedBoundingRectangle.Center.Y);
 
-            Assert.True(game.RunUntil(() => GUI.Current != null && GUI.Current.Name == "Credits"));
-            Assert.Equal("MainGame_End", GameState.Current.Name);
-            Assert.True(game.RunUntil(() => game.InState("HighScores")));
-            Assert.True(HighScoreTable.InGame);
-            game.Press(Keys.Space);
-            Assert.True(game.RunUntil(() => game.InState("MainMenu")));
+                Assert.True(game.RunUntil(() => GUI.Current != null && GUI.Current.Name == "Credits"));
+                Assert.Equal("MainGame_End", GameState.Current.Name);
+                Assert.True(SaveGame.SaveGame.Current.DirectorsCutUnlocked);
+                Assert.True(game.RunUntil(() => game.InState("HighScores")));
+                Assert.True(HighScoreTable.InGame);
+                game.Press(Keys.Space);
+                Assert.True(game.RunUntil(() => game.InState("MainMenu")));
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
         }
     }
 }

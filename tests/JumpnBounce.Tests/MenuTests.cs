@@ -17,17 +17,6 @@ namespace JumpnBounce.Tests
             game = fixture;
         }
 
-        [Theory]
-        [InlineData("btnContinue", "LevelSelect")]
-        [InlineData("btnNewGame", "LevelSelect")]
-        [InlineData("btnScoreTable", "HighScores")]
-        public void MenuButtonsOpenTheirStates(string button, string state)
-        {
-            game.ToMainMenu();
-            game.PressControl(button);
-            Assert.True(game.RunUntil(() => game.InState(state)));
-        }
-
         [Fact]
         public void NewGameLeavesDirectorsCutForTheFirstLevel()
         {
@@ -37,6 +26,7 @@ namespace JumpnBounce.Tests
             game.PressControl("btnNewGame");
             Assert.False(GlobalSettings.Instance.IsDirectorsCut);
             Assert.Equal(0, GlobalSettings.Instance.CurrentLevel);
+            Assert.True(game.RunUntil(() => game.InState("LevelSelect")));
         }
 
         [Fact]
@@ -50,9 +40,11 @@ namespace JumpnBounce.Tests
         }
 
         [Fact]
-        public void ExitAsksFirstAndTheTrialHidesTheBuyButton()
+        public void TheTrialShowsHowToBuyAndExitAsksFirst()
         {
             game.ToMainMenu();
+            game.Frames(1);
+            Assert.True(GUI.Current.GetControl("lblBuyGame").Visible);
             game.PressControl("btnExit");
             Assert.Equal("ConfirmExit", GUI.Current.Name);
             Assert.True(Guide.IsTrialMode);

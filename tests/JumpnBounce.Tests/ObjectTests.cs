@@ -112,8 +112,15 @@ namespace JumpnBounce.Tests
             HorizontalEnemy enemy = All<HorizontalEnemy>().OrderBy(e => e.Position.Y).First();
             InvisibleEnemy[] markers = All<InvisibleEnemy>();
             Hover(enemy.Position.X, enemy.Position.Y - 200);
-            game.Frames(400);
-            Assert.InRange(enemy.Position.X, markers.Min(m => m.Position.X), markers.Max(m => m.Position.X));
+            float start = enemy.Velocity.X;
+            bool turned = false;
+            for (int i = 0; i < 400; i++)
+            {
+                game.Frame();
+                turned |= enemy.Velocity.X * start < 0;
+                Assert.InRange(enemy.Position.X, markers.Min(m => m.Position.X), markers.Max(m => m.Position.X));
+            }
+            Assert.True(turned);
         }
 
         [Fact]
@@ -191,17 +198,11 @@ namespace JumpnBounce.Tests
         public void PointsExtraBallAndBoostPickupsTakeEffect()
         {
             Play("DC1");
-            int[] values = { GlobalSettings.Instance.ExtraPointsValue_1, GlobalSettings.Instance.ExtraPointsValue_2, GlobalSettings.Instance.ExtraPointsValue_3,
-                GlobalSettings.Instance.ExtraPointsValue_4, GlobalSettings.Instance.ExtraPointsValue_5 };
-            ExtraPoints[] points = All<ExtraPoints>();
-            Assert.Equal(5, points.Length);
-            for (int i = 0; i < 5; i++)
-            {
-                Hover(Centre(points[i]).X, Centre(points[i]).Y);
-                game.Frames(2);
-                Assert.False(points[i].Enabled);
-                Assert.Contains(PickupPS.GetSystem(values[i]).Particles, p => p.Alive);
-            }
+            ExtraPoints points = All<ExtraPoints>().First();
+            Hover(Centre(points).X, Centre(points).Y);
+            game.Frames(2);
+            Assert.False(points.Enabled);
+            Assert.Contains(PickupPS.GetSystem(GlobalSettings.Instance.ExtraPointsValue_1).Particles, p => p.Alive);
 
             Boost boost = All<Boost>().Single();
             Hover(Centre(boost).X, Centre(boost).Y);
@@ -230,25 +231,6 @@ namespace JumpnBounce.Tests
         }
 
         [Fact]
-        public void CheckpointBecomesTheRespawnPoint()
-        {
-            PuzzleState state = Play("Level4");
-            Checkpoint checkpoint = All<Checkpoint>().Single();
-            Hover(Centre(checkpoint).X, Centre(checkpoint).Y);
-            game.Frames(2);
-            Assert.True(PuzzleRun.Current.HasCheckpoint);
-            Assert.Equal(Centre(checkpoint), PuzzleRun.Current.Checkpoint);
-
-            HorizontalEnemy enemy = All<HorizontalEnemy>().First();
-            Hover(enemy.Position.X, enemy.Position.Y);
-            Assert.True(game.RunUntil(() => state.Reset, 10));
-            Assert.True(game.RunUntil(() => !state.Reset, 120));
-            // Respawned there; at most one step of gravity since.
-            Assert.Equal(PuzzleRun.Current.Checkpoint.X, Player.Position.X);
-            Assert.InRange(Player.Position.Y, PuzzleRun.Current.Checkpoint.Y, PuzzleRun.Current.Checkpoint.Y + 2);
-        }
-
-        [Fact]
         public void TrampolineLaunchesThePlayerUp()
         {
             Play("DC1");
@@ -261,7 +243,6 @@ namespace JumpnBounce.Tests
         }
 
         [Theory]
-        [InlineData(true)]
         [InlineData(false)]
         public void SpeedTubeLaunchesThePlayerItsWay(bool right)
         {

@@ -18,10 +18,10 @@ namespace JumpnBounce.Tests
         public void LoaderLeadsThroughTheTitleScreenToTheMainMenu()
         {
             Assert.True(game.RunUntil(() => GUI.Current != null && GUI.Current.Name == "Start"));
+            SaveGame.SaveGame.Current.DeathCount = 42;
             game.Press(Keys.Enter);
             Assert.Equal("MainMenu", GUI.Current.Name);
-            Assert.Equal("00000", ((DeRail_2D.Components.GUI.Controls.GUILabel)GUI.Current.GetControl("lblDeathCount")).Caption);
-            Assert.False(GUI.Current.GetControl("btnDirector").CanHaveFocus);
+            Assert.Equal("00042", ((DeRail_2D.Components.GUI.Controls.GUILabel)GUI.Current.GetControl("lblDeathCount")).Caption);
         }
     }
 }

@@ -1086,26 +1086,23 @@ namespace JumpnBounce.GameStates
                    Game.Content.Load<Texture2D>("Particles\\playerparticle"));
             }
 
-            // The trail of horizontal enemies, the splat, and the pickup effects keyed by 1 (extra
-            // ball) and by the five extra-points values; the sizes suit the placeholder textures.
-            DeRail_2D.Content.DeRailContentManager content = (DeRail_2D.Content.DeRailContentManager)Game.Content;
+            // The trail of horizontal enemies, and the pickup effects keyed by 1 (extra ball) and by
+            // the five extra-points values.
             if (EnemyPS.GetSystem() == null)
             {
                 Effect particleShader = Game.Content.Load<Effect>("Shaders\\Particles");
 
-                new EnemyPS(GraphicsDevice, particleShader.Clone(GraphicsDevice), content.LoadTexture("Particles\\enemyparticle", 16, 16));
-                new SplatPS(GraphicsDevice, particleShader.Clone(GraphicsDevice), content.LoadTexture("Particles\\splat", 48, 48));
+                new EnemyPS(GraphicsDevice, particleShader.Clone(GraphicsDevice), Game.Content.Load<Texture2D>("Particles\\enemyparticle"));
             }
             List<int> pickupIds = new List<int> { 1, GlobalSettings.Instance.ExtraPointsValue_1, GlobalSettings.Instance.ExtraPointsValue_2,
                 GlobalSettings.Instance.ExtraPointsValue_3, GlobalSettings.Instance.ExtraPointsValue_4, GlobalSettings.Instance.ExtraPointsValue_5 };
             foreach (int id in pickupIds)
             {
                 if (PickupPS.GetSystem(id) == null)
-                    new PickupPS(GraphicsDevice, Game.Content.Load<Effect>("Shaders\\Particles").Clone(GraphicsDevice), content.LoadTexture("Particles\\pickup", 4, 4), id);
+                    new PickupPS(GraphicsDevice, Game.Content.Load<Effect>("Shaders\\Particles").Clone(GraphicsDevice), Game.Content.Load<Texture2D>("Particles\\pickup"), id);
                 ObjectManager.RegisterObject(PickupPS.GetSystem(id));
             }
             ObjectManager.RegisterObject(EnemyPS.GetSystem());
-            ObjectManager.RegisterObject(SplatPS.GetSystem());
 
             ObjectManager.RegisterObject(ParticleSystems.PlayerPS.GetSystem());
 
@@ -1123,7 +1120,6 @@ namespace JumpnBounce.GameStates
             PlayerPS.GetSystem().Flush();
             PickupPS.FlushAll();
             EnemyPS.GetSystem().Flush();
-            SplatPS.GetSystem().Flush();
         }
         #endregion Particlesystem
     }

@@ -105,16 +105,6 @@ namespace DeRail_2D.Components.Sound
 
         public static bool IsPlaying(string cue, object owner, bool b) { return IsPlaying(cue, owner); }
 
-        /// <summary>True while the owner's cue is paused (for tests).</summary>
-        internal static bool IsPaused(string cue, object owner)
-        {
-            lock (sync)
-            {
-                CueState c = Find(cue, owner);
-                return c != null && c.Paused;
-            }
-        }
-
         /// <summary>The cue list of the registered manager (a fresh one if the game made none, e.g. in tests).</summary>
         static List<CueState> Cues
         {

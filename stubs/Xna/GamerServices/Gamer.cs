@@ -18,7 +18,6 @@ namespace Microsoft.Xna.Framework.GamerServices
     {
         internal SignedInGamer()
         {
-            Privileges = new GamerPrivileges();
         }
 
         /// <summary>What the gamer may do.</summary>

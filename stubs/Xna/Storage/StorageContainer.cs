@@ -1,10 +1,8 @@
 // Stand-in for XNA 3.1's Microsoft.Xna.Framework.Storage.StorageContainer: a folder opened by StorageDevice.
-using System;
-
 namespace Microsoft.Xna.Framework.Storage
 {
     /// <summary>An opened save folder.</summary>
-    public class StorageContainer : IDisposable
+    public class StorageContainer
     {
         /// <summary>Full path of the folder (it exists).</summary>
         public string Path { get; private set; }
@@ -16,11 +14,6 @@ namespace Microsoft.Xna.Framework.Storage
         {
             StorageDevice = device;
             Path = path;
-        }
-
-        /// <summary>Nothing to release: files are written directly.</summary>
-        public void Dispose()
-        {
         }
     }
 }

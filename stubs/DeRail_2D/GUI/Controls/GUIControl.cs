@@ -43,7 +43,7 @@ namespace DeRail_2D.Components.GUI.Controls
         }
 
         [XmlIgnore] public Color Color { get { return color; } set { color = value; } }
-        [XmlIgnore] public Vector2 Position { get { return new Vector2(X, Y); } set { X = value.X; Y = value.Y; } }
+        [XmlIgnore] public Vector2 Position { get { return new Vector2(X, Y); } }
         [XmlIgnore] public SpriteBatch SpriteBatch { get { return DeRailGame.Instance.SpriteBatch; } }
         /// <summary>Absolute screen position.</summary>
         [XmlIgnore] public Vector2 DrawPosition { get { return Parent == null ? Position : Parent.DrawPosition + Position; } }
