@@ -81,6 +81,7 @@ namespace JumpnBounce
             catch (Exception e)
             {
                 string str = e.Message;
+                throw;
             }
 
             
@@ -149,6 +150,7 @@ namespace JumpnBounce
             catch (Exception e)
             {
                 string msg = e.Message;
+                throw;
             }
         }
     }

@@ -382,10 +382,11 @@ namespace JumpnBounce
             foreach (WaypointEnemy wpe in waypointEnemies)
             {
                 objectManager.RegisterObject(wpe);
-                // With no waypoints, the loop stops here, after registering the current enemy.
+                // With no waypoints, the enemy stays where it was placed.
                 if (waypoints.Count < 1)
                 {
-                    break;
+                    loadingProgress++;
+                    continue;
                 }
                 // Linear search for the waypoint nearest to the enemy. On equal distances, the
                 // earlier waypoint in the list is kept.

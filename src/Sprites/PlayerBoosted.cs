@@ -61,7 +61,7 @@ namespace Sprites
             Animations = new Animation[]
             {
 
-                new Animation("Left", new []{ "Left_0", "Left_1", "Left_2", "Left_3", "Left_4", "Left_5", "Left_6", "Left_10", "Left_11", "Left_12", "Left_13", "Left_7", "Left_8", "Left_9" }, 20),
+                new Animation("Left", new []{ "Left_0", "Left_1", "Left_2", "Left_3", "Left_4", "Left_5", "Left_6", "Left_7", "Left_8", "Left_9", "Left_10", "Left_11", "Left_12", "Left_13" }, 20),
                 new Animation("Right", new []{ "Right_0", "Right_1", "Right_2", "Right_3" }, 20),
                 new Animation("Up", new []{ "Up_0", "Up_1" }, 20),
                 

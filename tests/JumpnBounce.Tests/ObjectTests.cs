@@ -106,6 +106,33 @@ namespace JumpnBounce.Tests
         }
 
         [Fact]
+        public void AnEnemyMeetingAHorizontalEnemyLeavesItSolid()
+        {
+            Play("Level4");
+            HorizontalEnemy walker = All<HorizontalEnemy>().First();
+            Vector2 at = walker.Position, velocity = Vector2.Zero;
+            PuzzleState.Current.ObjectManager.CollisionCheck(All<VerticalEnemy>().First(), ref at, ref velocity);
+            Assert.True(walker.ContainsCollisionType(DeRail_2D.Components.Physics.CollisionTypes.CT_WORLD));
+        }
+
+        [Fact]
+        public void WaypointEnemiesWithoutWaypointsAreAllSpawned()
+        {
+            Play("Level4");
+            WOTileset objects;
+            using (System.IO.Stream s = System.IO.File.OpenRead("Content/Tilesets/Panic_Objects.xml"))
+                objects = (WOTileset)new System.Xml.Serialization.XmlSerializer(typeof(WOTileset)).Deserialize(s);
+            WOTileLayer layer = new WOTileLayer(DeRailGame.Instance, objects.Name, new Vector2(32, 32));
+            layer.Objects.Add(new WOTile(new Vector2(100, 100), 280));
+            layer.Objects.Add(new WOTile(new Vector2(200, 100), 280));
+            int before = All<WaypointEnemy>().Length, total = 0, progress = 0;
+            string status = "";
+            System.Threading.Mutex mutex = new System.Threading.Mutex();
+            layer.AddToObjectManager(PuzzleState.Current.ObjectManager, new System.Collections.Generic.List<WOTileset> { objects }, ref total, ref progress, ref status, ref mutex);
+            Assert.Equal(before + 2, All<WaypointEnemy>().Length);
+        }
+
+        [Fact]
         public void HorizontalEnemyOnTheWalkwayTurnsAtInvisibleEnemies()
         {
             Play("Level4");
@@ -240,6 +267,13 @@ namespace JumpnBounce.Tests
             // Faster up than any bounce off the ground.
             Assert.True(game.RunUntil(() => Player.Velocity.Y < -GlobalSettings.Instance.JumpAbility - 100, 60));
             Assert.Equal("Hit", trampoline.Animation);
+
+            // One without a sprite is drawn (as nothing) and works the same.
+            Trampoline bare = new Trampoline(trampoline.Position - new Vector2(0, 300), null, trampoline.BoundingRectangle);
+            PuzzleState.Current.ObjectManager.RegisterObject(bare);
+            Hover(Centre(bare).X, bare.Position.Y - 20);
+            Drop();
+            Assert.True(game.RunUntil(() => Player.Velocity.Y < -GlobalSettings.Instance.JumpAbility - 100, 60));
         }
 
         [Theory]

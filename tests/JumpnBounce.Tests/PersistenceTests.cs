@@ -53,6 +53,7 @@ namespace JumpnBounce.Tests
                 next.Load(ref total, ref progress, ref status, ref mutex);
 
                 Assert.True(next.Loaded);
+                Assert.Same(HighScoreSave.Current, SaveManager.CurrentHighScores);
                 SaveGame.SaveGame read = SaveGame.SaveGame.Current;
                 Assert.True(read.LevelsUnlocked[4].GoldUnlocked);
                 Assert.Equal(17, read.DeathCount);

@@ -79,6 +79,44 @@ namespace JumpnBounce.Tests
         }
 
         [Fact]
+        public void ALevelLeftAndActivatedAgainPlaysOn()
+        {
+            PlayerObject player = StartLevel1();
+            DeRail_2D.Components.GameStates.GameState.Activate("MainMenu");
+            Assert.True(game.RunUntil(() => game.InState("MainMenu")));
+            DeRail_2D.Components.GameStates.GameState.Activate("Level1");
+            Assert.True(game.RunUntil(() => game.InState("Level1")), game.Describe());
+
+            // He lands on the floor again (top at y 512).
+            float lowest = 0;
+            for (int i = 0; i < 90; i++)
+            {
+                game.Frame();
+                lowest = System.Math.Max(lowest, player.Position.Y);
+            }
+            Assert.InRange(lowest, 500, 505);
+        }
+
+        [Fact]
+        public void SpeedFromASlopeIsKeptEachTimeHeLeavesOne()
+        {
+            PlayerObject player = StartLevel1();
+            global::JumpnBounce.WorldObject ground = PuzzleState.Current.ObjectManager.Objects.OfType<global::JumpnBounce.WorldObject>().First();
+            InputHelper.TestKeyboard = new KeyboardState(Keys.Right);
+            for (int run = 0; run < 2; run++)
+            {
+                player.onSlope = true;
+                player.Velocity.X = player.Speed + 200;
+                player.OnCollide(ground, player.Velocity, player.Velocity, Vector2.Zero, Vector2.Zero);
+                game.Frame();
+                Assert.Contains(player.SlopeSpeed, player.SpeedMods);
+                // Held for a second, then gone after two more.
+                Assert.True(game.RunUntil(() => !player.SpeedMods.Contains(player.SlopeSpeed), 400));
+            }
+            InputHelper.TestKeyboard = new KeyboardState();
+        }
+
+        [Fact]
         public void TouchingAnEnemyCountsADeathAndRestartsAtTheStart()
         {
             PlayerObject player = StartLevel1();

@@ -259,6 +259,7 @@ namespace JumpnBounce.GameStates
             catch (Exception e)
             {
                 String s = e.Message;
+                throw;
             }
             finally
             {
@@ -295,6 +296,8 @@ namespace JumpnBounce.GameStates
         protected override void DoActivate()
         {
             Game.ViewPort.Position = new Vector2(0, 0);
+            if (RenderTarget == null)
+                RenderTarget = new RenderTarget2D(GraphicsDevice, 1280, 720, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
             base.DoActivate();
         }
@@ -302,8 +305,12 @@ namespace JumpnBounce.GameStates
 
     protected override void PreDrawLogic(GameTime gameTime)
     {
+      // The scene is drawn into the cleared target, which PostDrawLogic then puts on the screen.
       if (RenderTarget != null)
+      {
         GraphicsDevice.SetRenderTarget(0, RenderTarget);
+        GraphicsDevice.Clear(Color.Black);
+      }
 
       base.PreDrawLogic(gameTime);
     }

@@ -128,9 +128,10 @@ namespace JumpnBounce.GameStates
             if (!PreLoaded)
                 return;
 
-            // The cue and the first animation only start once a storage container exists. The
-            // intro timing and the "finished" check below then begin from that point.
-            if (!SoundManager.IsPlaying("Intro_1", this) && SaveManager.Instance.StorageContainer != null)
+            // The cue and the first animation only start once a storage container exists, and
+            // not when the intro is skipped. The intro timing and the "finished" check below then
+            // begin from that point.
+            if (!Skip && !SoundManager.IsPlaying("Intro_1", this) && SaveManager.Instance.StorageContainer != null)
             {
                 SoundManager.PlayCue("Intro_1", this);
                 Sprites[0].GetAnimation(Animations[0]).Start();
@@ -249,14 +250,14 @@ namespace JumpnBounce.GameStates
             else
                 if (Fade[CurrentStage] && (Time >= (ChangeTriggers[CurrentStage] - FadeTime)))
                 {
-                    Alpha -= (float)gameTime.ElapsedGameTime.TotalSeconds * FadeTime;
+                    Alpha -= (float)gameTime.ElapsedGameTime.TotalSeconds / FadeTime;
                 }
                 else if (Alpha < 1f)
                 {
                     if (Alpha < 0)
                         Alpha = 0;
 
-                    Alpha += (float)gameTime.ElapsedGameTime.TotalSeconds * FadeTime;
+                    Alpha += (float)gameTime.ElapsedGameTime.TotalSeconds / FadeTime;
                 }
 
             base.PostUpdateLogic(gameTime);

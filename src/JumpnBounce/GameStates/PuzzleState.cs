@@ -62,6 +62,8 @@ namespace JumpnBounce.GameStates
 
         List<MapPart> MapParts;
         Tilemap Map;
+        // The map's edges, kept for the octree of a later activation after the map is dropped.
+        Vector4 MapEdges;
         List<WOTileLayer> WOTLs;
         List<DeRailObject> OriginalObjects;
 
@@ -346,7 +348,7 @@ namespace JumpnBounce.GameStates
             // again, so the octree, player setup and object spawning are done here instead.
             if (DoneLoading)
             {
-                ObjectManager.ObjectTree = new OctTree(Map.GetEdges());
+                ObjectManager.ObjectTree = new OctTree(MapEdges);
                 obj.JumpAbility = GlobalSettings.Instance.JumpAbility;
                 obj.DoubleJumpAbility = GlobalSettings.Instance.DoubleJumpAbility;
                 obj.SmashForce = GlobalSettings.Instance.SmashForce;
@@ -466,7 +468,8 @@ namespace JumpnBounce.GameStates
             StatusMutex.ReleaseMutex();
 
 
-            ObjectManager.ObjectTree = new OctTree(Map.GetEdges());
+            MapEdges = Map.GetEdges();
+            ObjectManager.ObjectTree = new OctTree(MapEdges);
 
             LoadProgress++;
             StatusMutex.WaitOne();
@@ -510,7 +513,7 @@ namespace JumpnBounce.GameStates
             LoadingStatus = "Extracting Objects...";
             StatusMutex.ReleaseMutex();
 
-            ObjectExtractor.ExtractObjects(ref Map, ref Tilesets, ref WOTs, ref TotalLoadAmount, ref LoadProgress, ref LoadingStatus, ref StatusMutex);
+            WOTLs = ObjectExtractor.ExtractObjects(ref Map, ref Tilesets, ref WOTs, ref TotalLoadAmount, ref LoadProgress, ref LoadingStatus, ref StatusMutex);
 
             LoadProgress++;
             StatusMutex.WaitOne();

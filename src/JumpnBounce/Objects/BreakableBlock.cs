@@ -141,8 +141,10 @@ namespace JumpnBounce.Objects
             base.Reset();
             Enabled = true;
             DrawEnabled = true;
-            // Update unsubscribed the broken block from drawing, so it must subscribe again here.
+            // Update took the broken block out of its node and drawing, so it must go back into
+            // both here.
             GameState.Current.GetDrawManager("SpriteDrawManager").Subscribe(this);
+            UpdateNode();
             // Sets the same collision types as the constructor; Break cleared them.
             collisionTypes.Clear();
             collisionTypes.Add(CollisionTypes.CT_PLAYER);

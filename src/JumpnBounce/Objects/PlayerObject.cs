@@ -324,11 +324,13 @@ namespace JumpnBounce.Objects
                 onSlope = false;
                 if (Math.Abs(Velocity.X) - Speed > this.SlopeSpeed.SpeedAdd)
                 {
-                    // SlopeSpeed is left out of SpeedMods at start and after Reset, so it is added
-                    // only on the first use. The Contains test stops it being added twice.
+                    // SlopeSpeed is left out of SpeedMods at start, after Reset and once it has
+                    // decayed, so it is added back, unfinished, then. The Contains test stops it
+                    // being added twice.
                     if (!SpeedMods.Contains(SlopeSpeed))
                     {
                         SpeedMods.Add(SlopeSpeed);
+                        SlopeSpeed.Finished = false;
                     }
                     SlopeSpeed.SpeedAdd = Math.Abs(Velocity.X) - Speed;
                     SlopeSpeed.Decay = SlopeSpeed.SpeedAdd / 2;
@@ -1204,6 +1206,7 @@ namespace JumpnBounce.Objects
             Boosting = false;
             BoostActive = false;
             SpeedTubeHit = null;
+            tubeupdates = 0;
             LastComboItem = null;
             Acceleration = Vector2.Zero;
 

@@ -104,8 +104,8 @@ namespace JumpnBounce.SaveGame
                 DCGhost.Add(new ObjectRecorder(r));
             }
 
-            // Unlike the other constructors, this does not update SaveManager.CurrentHighScores.
             Current = this;
+            SaveManager.CurrentHighScores = this;
         }
 
         /// <summary>

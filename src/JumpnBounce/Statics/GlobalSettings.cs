@@ -245,10 +245,11 @@ namespace JumpnBounce.Statics
         {
             if (File.Exists("GlobalSettings.txt"))
             {
-                FileStream fs = File.OpenRead("GlobalSettings.txt");
-                XmlSerializer xs = new XmlSerializer(typeof(GlobalSettings));
-                Instance = (GlobalSettings)xs.Deserialize(fs);
-                fs.Close();
+                using (FileStream fs = File.OpenRead("GlobalSettings.txt"))
+                {
+                    XmlSerializer xs = new XmlSerializer(typeof(GlobalSettings));
+                    Instance = (GlobalSettings)xs.Deserialize(fs);
+                }
             }
         }
 

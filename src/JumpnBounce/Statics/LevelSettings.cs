@@ -53,10 +53,9 @@ namespace JumpnBounce.Statics
                 if (!LoadedSettings.ContainsKey(levelname))
                 {
                     XmlSerializer xs = new XmlSerializer(typeof(SerializableLevelSettings));
-                    // If deserializing throws, the stream is not closed and nothing is cached.
-                    Stream s = File.OpenRead(filepath);
-                    settings = (SerializableLevelSettings)xs.Deserialize(s);
-                    s.Close();
+                    // If deserializing throws, nothing is cached.
+                    using (Stream s = File.OpenRead(filepath))
+                        settings = (SerializableLevelSettings)xs.Deserialize(s);
 
                     LoadedSettings.Add(levelname, settings);
                 }

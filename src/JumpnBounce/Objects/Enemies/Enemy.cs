@@ -148,11 +148,12 @@ namespace JumpnBounce.Objects.Enemies
                 turn = true;
                 obj.collisionTypes.Add(StaticCollisionTypes.CT_WORLD);
             }
-            // Two horizontal enemies also block each other, and CT_WORLD is stripped from the
-            // other afterwards.
-            if (obj is HorizontalEnemy)
+            // A horizontal enemy blocks the same way; CT_WORLD is stripped from it afterwards only
+            // when it was added here.
+            if (obj is HorizontalEnemy && !obj.ContainsCollisionType(StaticCollisionTypes.CT_WORLD))
             {
                 turn = true;
+                obj.collisionTypes.Add(StaticCollisionTypes.CT_WORLD);
             }
 
             base.Collide(obj, ref newPos, ref newVelocity, currBounds,

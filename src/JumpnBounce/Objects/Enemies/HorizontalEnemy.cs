@@ -50,6 +50,8 @@ namespace JumpnBounce.Objects.Enemies
                 BoundingRectangle = 
                     GlobalSettings.Instance.HorizontalBounds;
             }
+            TransformedBoundingRectangle =
+                this.CalculateTransformedBoundingRectangle(Position);
 
 
         }

@@ -189,6 +189,7 @@ namespace JumpnBounce.Objects.Pickups
                     CheckpointText.Animation = Animation;
                     CheckpointText.OriginalAnimation = Animation;
                 }
+                curAnimNum = 0;
                 Enabled = true;
             }
         }

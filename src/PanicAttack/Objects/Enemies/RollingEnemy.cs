@@ -111,8 +111,9 @@ namespace PanicAttack.Objects.Enemies
         public override void Reset()
         {
             base.Reset();
-            // Restores the initial right-facing direction.
+            // Restores the initial right-facing direction, with no turn pending.
             DirectionRight = true;
+            ChangeDir = false;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace PanicAttack.Objects.Special
             collisionTypes.Add(StaticCollisionTypes.CT_WORLD);
             Enabled = true;
 
-            // Anim stays null for a null sprite, and Draw reads it without a check.
+            // Anim stays null for a null sprite.
             if (sprite != null)
                 Anim = sprite.GetAnimation("Idle");
         }
@@ -49,14 +49,14 @@ namespace PanicAttack.Objects.Special
         public override void Draw(GameTime gameTime)
         {
             // Switching back happens in Draw, once the hit animation has ended.
-            if(Anim.Ended && Anim.Name=="Hit")
+            if(Anim != null && Anim.Ended && Anim.Name=="Hit")
                 Animation = "Idle";
             base.Draw(gameTime);
         }
 
         public override void OnCollide(DeRailObject obj, Vector2 me_v1, Vector2 me_v2, Vector2 other_v1, Vector2 other_v2)
         {
-            if (obj is PlayerObject)
+            if (obj is PlayerObject && Sprite != null)
             {
                 Animation = "Hit";
                 // Anim is refetched and restarted, so each touch replays the hit from its start.
