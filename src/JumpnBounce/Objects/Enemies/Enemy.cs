@@ -138,19 +138,12 @@ namespace JumpnBounce.Objects.Enemies
             ref Vector2 newVelocity, Rectangle currBounds,
             ref Rectangle newBounds, Rectangle objBounds)
         {
-            // A turn marker is made solid only for this one collision so the enemy is pushed back
-            // as from a wall; objects that already carry CT_WORLD are left alone so their type is
-            // not removed afterwards.
+            // A turn marker or a horizontal enemy is made solid only for this one collision so the
+            // enemy is pushed back as from a wall; objects that already carry CT_WORLD are left
+            // alone so their type is not removed afterwards.
             bool turn = false;
-            if (ShouldTurn(obj) &&
+            if ((ShouldTurn(obj) || obj is HorizontalEnemy) &&
                 !obj.ContainsCollisionType(StaticCollisionTypes.CT_WORLD))
-            {
-                turn = true;
-                obj.collisionTypes.Add(StaticCollisionTypes.CT_WORLD);
-            }
-            // A horizontal enemy blocks the same way; CT_WORLD is stripped from it afterwards only
-            // when it was added here.
-            if (obj is HorizontalEnemy && !obj.ContainsCollisionType(StaticCollisionTypes.CT_WORLD))
             {
                 turn = true;
                 obj.collisionTypes.Add(StaticCollisionTypes.CT_WORLD);
