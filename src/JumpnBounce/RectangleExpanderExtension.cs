@@ -13,30 +13,30 @@ namespace JumpnBounce
         {
             if(add.Left < rec.Left)
             {
-                // old is negative, so X moves left and Width grows by the same amount, keeping
+                // delta is negative, so X moves left and Width grows by the same amount, keeping
                 // Right fixed. With X 10, Width 5 and add.Left 4, X becomes 4 and Width 11.
-                int old = add.Left - rec.Left;
-                rec.X = rec.X + old;
-                rec.Width = rec.Width - old;
+                int delta = add.Left - rec.Left;
+                rec.X = rec.X + delta;
+                rec.Width = rec.Width - delta;
             }
 
             if(add.Top < rec.Top)
             {
-                int old = add.Top - rec.Top;
-                rec.Y = rec.Y + old;
-                rec.Height = rec.Height - old;
+                int delta = add.Top - rec.Top;
+                rec.Y = rec.Y + delta;
+                rec.Height = rec.Height - delta;
             }
 
             if (add.Right > rec.Right)
             {
-                int old = add.Right - rec.Right;
-                rec.Width = rec.Width + old;
+                int delta = add.Right - rec.Right;
+                rec.Width = rec.Width + delta;
             }
 
             if (add.Bottom > rec.Bottom)
             {
-                int old = add.Bottom - rec.Bottom;
-                rec.Height = rec.Height + old;
+                int delta = add.Bottom - rec.Bottom;
+                rec.Height = rec.Height + delta;
             }
             return rec;
         }

@@ -827,7 +827,7 @@ namespace JumpnBounce.GUI_Stuff
 			float sec=(float)PuzzleRun.Current.CurrentTime.TotalSeconds;
 			int lvl=GlobalSettings.Instance.CurrentLevel;
 			bool dc=GlobalSettings.Instance.IsDirectorsCut;
-			string uk="";
+			string unlockedNames="";
 			if(sec <= LevelSettings.BronzeTime)
 			{
 				// The gold-time Director's Cut unlock replaces the skip-ahead check below. It is
@@ -835,7 +835,7 @@ namespace JumpnBounce.GUI_Stuff
 				if(!dc && sec <= LevelSettings.GoldTime && !SaveGame.SaveGame.Current.LevelUnlocked(lvl, true) && GlobalSettings.Instance.LevelExist(lvl, true))
 				{
 					SaveGame.SaveGame.Current.DCLevelsUnlocked.Add(lvl, new SaveGame.SaveGame.LevelUnlocks(lvl, true));
-					uk+=GlobalSettings.Instance.DirectorsCut[lvl]+"\n";
+					unlockedNames+=GlobalSettings.Instance.DirectorsCut[lvl]+"\n";
 					SaveGame.SaveGame.Current.Code=1088848108;
 				}
 				else if(sec <= LevelSettings.SilverTime && GlobalSettings.Instance.LevelExist(lvl+2, dc))
@@ -849,7 +849,7 @@ namespace JumpnBounce.GUI_Stuff
 						if(!Guide.IsTrialMode || lvl<2)
 						{
 							((dc)?SaveGame.SaveGame.Current.DCLevelsUnlocked:SaveGame.SaveGame.Current.LevelsUnlocked).Add(lvl+2, new SaveGame.SaveGame.LevelUnlocks(lvl+2, dc));
-							uk+=((dc)?GlobalSettings.Instance.DirectorsCut:GlobalSettings.Instance.Levels)[lvl+2]+"\n";
+							unlockedNames+=((dc)?GlobalSettings.Instance.DirectorsCut:GlobalSettings.Instance.Levels)[lvl+2]+"\n";
 						}
 					}
 				}
@@ -859,20 +859,20 @@ namespace JumpnBounce.GUI_Stuff
 					{
 						((dc)?SaveGame.SaveGame.Current.DCLevelsUnlocked:SaveGame.SaveGame.Current.LevelsUnlocked).Add(lvl+1, new SaveGame.SaveGame.LevelUnlocks(lvl+1, dc));
 						NextLevelUnlocked=true;
-						uk+=((dc)?GlobalSettings.Instance.DirectorsCut:GlobalSettings.Instance.Levels)[lvl+1]+"\n";
+						unlockedNames+=((dc)?GlobalSettings.Instance.DirectorsCut:GlobalSettings.Instance.Levels)[lvl+1]+"\n";
 					}
 				}
 				// Finishing level 24 of the main game also unlocks the first Director's Cut level.
 				if(!dc && lvl==24 && !SaveGame.SaveGame.Current.LevelUnlocked(0, true))
 				{
 					SaveGame.SaveGame.Current.DCLevelsUnlocked.Add(0, new SaveGame.SaveGame.LevelUnlocks(0, true));
-					uk+=GlobalSettings.Instance.DirectorsCut[0]+"\n";
+					unlockedNames+=GlobalSettings.Instance.DirectorsCut[0]+"\n";
 					SaveGame.SaveGame.Current.Code=1088848108;
 				}
 			}
 			// When nothing was unlocked, the screen skips straight to LevelComplete.
-			if(uk=="") GUI.ActivateGUI("LevelComplete");
-			((GUILabel)gui.GetControl("lblLvlsUnlocked")).Caption = uk;
+			if(unlockedNames=="") GUI.ActivateGUI("LevelComplete");
+			((GUILabel)gui.GetControl("lblLvlsUnlocked")).Caption = unlockedNames;
 		}
 
 		protected static void LevelUnlocked_Continue(GUIControl control)

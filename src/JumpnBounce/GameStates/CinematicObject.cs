@@ -165,8 +165,8 @@ namespace JumpnBounce.GameStates
                     Timer = 0f;
                 }
 
-                float seconds2 = Single.Parse(parameters[0], new CultureInfo("en-US").NumberFormat);
-                if (Timer >= seconds2)
+                float waitSeconds = Single.Parse(parameters[0], new CultureInfo("en-US").NumberFormat);
+                if (Timer >= waitSeconds)
                 {
                     TimerEnabled = false;
                     currentCommand++;

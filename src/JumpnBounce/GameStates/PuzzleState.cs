@@ -94,7 +94,7 @@ namespace JumpnBounce.GameStates
         public ObjectRecorder GhostPlayback;
         public ObjectRecorder PlayerRecorder;
 
-        global::JumpnBounce.Objects.PlayerObject obj;
+        global::JumpnBounce.Objects.PlayerObject player;
         float blurAmount;
         public CameraRule ActiveStart;
 
@@ -156,7 +156,7 @@ namespace JumpnBounce.GameStates
 
         public void NextLevel()
         {
-            SoundManager.StopMine(obj, Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
+            SoundManager.StopMine(player, Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
 
             // Clamps the saved time so it never reaches 100 minutes: 99*60+59 seconds in ticks
             // (10,000,000 per second) plus 9,999,999 ticks gives 99:59.9999999, which keeps a
@@ -181,11 +181,11 @@ namespace JumpnBounce.GameStates
 
             float time = (float)PuzzleRun.Current.CurrentTime.TotalSeconds;
             var save = SaveGame.SaveGame.Current;
-            var u = (DC ? save.DCLevelsUnlocked : save.LevelsUnlocked)[GlobalSettings.Instance.CurrentLevel];
+            var levelunlock = (DC ? save.DCLevelsUnlocked : save.LevelsUnlocked)[GlobalSettings.Instance.CurrentLevel];
 
             // The gold cue plays only the first time gold is reached; once GoldUnlocked is set, a
             // gold-time finish falls through to the high-score or no-score cue.
-            if (time <= LevelSettings.GoldTime && !u.GoldUnlocked)
+            if (time <= LevelSettings.GoldTime && !levelunlock.GoldUnlocked)
                 SoundManager.PlayCue("DefenderoftheCrown", this);
             else if (PuzzleRun.Current.IsHighScore)
                 SoundManager.PlayCue("GoodScore", this);
@@ -224,9 +224,9 @@ namespace JumpnBounce.GameStates
                 if (ActiveStart != null)
                     ActiveStart.Active = false;
 
-                var cams = ObjectManager.ObjectTree.GetSurronding(PuzzleRun.Current.Checkpoint);
+                var nodes = ObjectManager.ObjectTree.GetSurronding(PuzzleRun.Current.Checkpoint);
 
-                foreach (var c in cams)
+                foreach (var c in nodes)
                 {
                     bool quit = false;
                     foreach (var o in c.Objects)
@@ -280,7 +280,7 @@ namespace JumpnBounce.GameStates
                 // Recording is capped at 600; NextLevel compares PlaybackTime, so a run longer
                 // than the cap is measured only as far as the cap.
                 PlayerRecorder.MaxTime = 600;
-                PlayerRecorder.StartRecording(obj);
+                PlayerRecorder.StartRecording(player);
 
                 CountdownTime = GlobalSettings.Instance.CountdownLevelStart;
                 GUI.ActivateGUI("Countdown");
@@ -349,16 +349,16 @@ namespace JumpnBounce.GameStates
             if (DoneLoading)
             {
                 ObjectManager.ObjectTree = new OctTree(MapEdges);
-                obj.JumpAbility = GlobalSettings.Instance.JumpAbility;
-                obj.DoubleJumpAbility = GlobalSettings.Instance.DoubleJumpAbility;
-                obj.SmashForce = GlobalSettings.Instance.SmashForce;
-                obj.Speed = GlobalSettings.Instance.Speed;
-                obj.Position = LevelSettings.StartPosition;
-                obj.DisableInput = false;
-                obj.HasHitEnd = false;
-                ObjectManager.RegisterObject(obj);
-                GetDrawManager("PlayerLayer").Subscribe(obj);
-                GetUpdateManager("BasicUpdateManager").Subscribe(obj);
+                player.JumpAbility = GlobalSettings.Instance.JumpAbility;
+                player.DoubleJumpAbility = GlobalSettings.Instance.DoubleJumpAbility;
+                player.SmashForce = GlobalSettings.Instance.SmashForce;
+                player.Speed = GlobalSettings.Instance.Speed;
+                player.Position = LevelSettings.StartPosition;
+                player.DisableInput = false;
+                player.HasHitEnd = false;
+                ObjectManager.RegisterObject(player);
+                GetDrawManager("PlayerLayer").Subscribe(player);
+                GetUpdateManager("BasicUpdateManager").Subscribe(player);
 
                 ObjectExtractor.SpawnObjects(ref WOTs, ref WOTLs, ref TotalLoadAmount, ref LoadProgress, ref LoadingStatus, ref StatusMutex);
             }
@@ -530,32 +530,32 @@ namespace JumpnBounce.GameStates
             // Each step in this block runs in order: the player must exist and be registered
             // before the camera rule that tracks it, and before the recorder and ghost, which
             // start from its position.
-            obj = new global::JumpnBounce.Objects.PlayerObject(LevelSettings.StartPosition, Game.SpriteManager.GetSprite(PuzzleRun.Current.DirectorsCut ? 1 : 1), "Right");
+            player = new global::JumpnBounce.Objects.PlayerObject(LevelSettings.StartPosition, Game.SpriteManager.GetSprite(PuzzleRun.Current.DirectorsCut ? 1 : 1), "Right");
 
-            obj.JumpAbility = GlobalSettings.Instance.JumpAbility;
-            obj.DoubleJumpAbility = GlobalSettings.Instance.DoubleJumpAbility;
-            obj.SmashForce = GlobalSettings.Instance.SmashForce;
-            obj.Speed = GlobalSettings.Instance.Speed;
-            obj.DisableInput = false;
-            obj.HasHitEnd = false;
+            player.JumpAbility = GlobalSettings.Instance.JumpAbility;
+            player.DoubleJumpAbility = GlobalSettings.Instance.DoubleJumpAbility;
+            player.SmashForce = GlobalSettings.Instance.SmashForce;
+            player.Speed = GlobalSettings.Instance.Speed;
+            player.DisableInput = false;
+            player.HasHitEnd = false;
             if (PuzzleRun.Current.HasCheckpoint)
-                obj.TelePort(PuzzleRun.Current.Checkpoint);
+                player.TelePort(PuzzleRun.Current.Checkpoint);
             else
-                obj.TelePort(LevelSettings.StartPosition);
+                player.TelePort(LevelSettings.StartPosition);
 
 
-            obj.BoostGlow = new AnimatedObject(obj.Position, Game.SpriteManager.GetSprite(542), "");
+            player.BoostGlow = new AnimatedObject(player.Position, Game.SpriteManager.GetSprite(542), "");
 
-            ObjectManager.RegisterObject(obj);
-            GetDrawManager("PlayerLayer").Subscribe(obj);
-            GetUpdateManager("BasicUpdateManager").Subscribe(obj);
+            ObjectManager.RegisterObject(player);
+            GetDrawManager("PlayerLayer").Subscribe(player);
+            GetUpdateManager("BasicUpdateManager").Subscribe(player);
 
-            ObjectManager.RegisterObject(obj.BoostGlow);
-            GetDrawManager("BehindPlayerLayer").Subscribe(obj.BoostGlow);
+            ObjectManager.RegisterObject(player.BoostGlow);
+            GetDrawManager("BehindPlayerLayer").Subscribe(player.BoostGlow);
 
             SplatSprite = Game.SpriteManager.GetSprite(101);
 
-            obj.SetUpSpawnLookDirection();
+            player.SetUpSpawnLookDirection();
 
             LoadProgress++;
             StatusMutex.WaitOne();
@@ -564,7 +564,7 @@ namespace JumpnBounce.GameStates
 
             // The tracking rule goes in before the sort, so its order among the rules from the map
             // comes from CameraRule's comparison, not from when it was added.
-            Rules.Add(new CameraRule(obj, GlobalSettings.Instance.TrackSensitivity, RuleType.Track));
+            Rules.Add(new CameraRule(player, GlobalSettings.Instance.TrackSensitivity, RuleType.Track));
 
             Rules.Sort();
 
@@ -586,7 +586,7 @@ namespace JumpnBounce.GameStates
                 StatusMutex.ReleaseMutex();
 
                 Ghost = new PanicAttack.Objects.Special.Ghost(Game.SpriteManager.GetSprite(543));
-                Ghost.Position = obj.Position;
+                Ghost.Position = player.Position;
 
                 ObjectManager.RegisterObject(Ghost);
                 GetDrawManager("BehindPlayerLayer").Subscribe(Ghost);
@@ -601,7 +601,7 @@ namespace JumpnBounce.GameStates
 
             PlayerRecorder = new ObjectRecorder();
             PlayerRecorder.MaxTime = 600;
-            PlayerRecorder.StartRecording(obj);
+            PlayerRecorder.StartRecording(player);
 
             // maxspeed starts at BlurSize; during play it can grow above that and then decays back
             // down toward it.
@@ -709,7 +709,7 @@ namespace JumpnBounce.GameStates
 
             SpriteBatch.Begin(SpriteSortMode.Deferred, BlurBlend);
 
-            float plyspeed = obj.Velocity.X;
+            float plyspeed = player.Velocity.X;
 
             // Blur begins only above BlurThreshold. Example with threshold 400 and maxspeed 500: a
             // velocity of 650 gives 250/500 = 0.5 blur, and it then falls at BlurDecay per second.
@@ -915,7 +915,7 @@ namespace JumpnBounce.GameStates
                         Time = 0;
 
                         if(!Restart && !Reset)
-                            SoundManager.PlayIfNotPlaying("Spawn", obj, false);
+                            SoundManager.PlayIfNotPlaying("Spawn", player, false);
                         
                         // -3 marks the countdown as finished and stays below zero, so Reset and
                         // Restart can run.
@@ -973,9 +973,9 @@ namespace JumpnBounce.GameStates
                 alpha = 1 - timeLeft / LevelSettings.StartDelay;
             }
 
-            if (Time >= 0 && obj.DisableInput)
+            if (Time >= 0 && player.DisableInput)
             {
-                obj.DisableInput = false;
+                player.DisableInput = false;
                 alpha = 1;
             }
 			

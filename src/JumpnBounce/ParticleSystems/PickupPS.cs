@@ -58,9 +58,9 @@ namespace JumpnBounce.ParticleSystems
 
         public static void FlushAll()
         {
-            foreach (KeyValuePair<int, PickupPS> key in Systems)
+            foreach (KeyValuePair<int, PickupPS> system in Systems)
             {
-                key.Value.Flush();
+                system.Value.Flush();
             }
         }
     }

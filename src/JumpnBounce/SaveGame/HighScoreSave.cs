@@ -159,34 +159,34 @@ namespace JumpnBounce.SaveGame
             if (filename != "")
             {
                 Stream outStream = null;
-                BinaryWriter br = null;
+                BinaryWriter bw = null;
                 try
                 {
                     outStream = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None);
-                    br = new BinaryWriter(outStream);
+                    bw = new BinaryWriter(outStream);
 
-                    br.Write(HighScores.Count);
-                    br.Write(DCHighScores.Count);
-                    br.Write(Ghost.Count);
-                    br.Write(DCGhost.Count);
+                    bw.Write(HighScores.Count);
+                    bw.Write(DCHighScores.Count);
+                    bw.Write(Ghost.Count);
+                    bw.Write(DCGhost.Count);
 
                     for (int i = 0; i < HighScores.Count; i++)
                     {
-                        br.Write(HighScores[i].Count);
+                        bw.Write(HighScores[i].Count);
                         for (int j = 0; j < HighScores[i].Count; j++)
-                            HighScores[i][j].AppendToStream(br);
+                            HighScores[i][j].AppendToStream(bw);
                     }
                     for (int i = 0; i < DCHighScores.Count; i++)
                     {
-                        br.Write(DCHighScores[i].Count);
+                        bw.Write(DCHighScores[i].Count);
                         for (int j = 0; j < DCHighScores[i].Count; j++)
-                            DCHighScores[i][j].AppendToStream(br);
+                            DCHighScores[i][j].AppendToStream(bw);
                     }
 
                     for (int i = 0; i < Ghost.Count; i++)
-                        Ghost[i].AppendToStream(br);
+                        Ghost[i].AppendToStream(bw);
                     for (int i = 0; i < DCGhost.Count; i++)
-                        DCGhost[i].AppendToStream(br);
+                        DCGhost[i].AppendToStream(bw);
 
                     success = true;
                 }
@@ -197,13 +197,13 @@ namespace JumpnBounce.SaveGame
                 {
                     try
                     {
-                        if (br != null)
+                        if (bw != null)
                         {
-                            br.Flush();
+                            bw.Flush();
                             if(outStream != null)
                                 outStream.Flush();
 
-                            br.Close();
+                            bw.Close();
 
                             if (outStream != null)
                                 outStream.Close();

@@ -120,7 +120,7 @@ namespace JumpnBounce.SaveGame
         public static bool Load(string filename)
         {
             Stream stream = null;
-            bool r = false;
+            bool success = false;
             try
             {
                 if (File.Exists(filename))
@@ -132,7 +132,7 @@ namespace JumpnBounce.SaveGame
                     if (Current.LastRun != null)
                         PuzzleRun.Current = Current.LastRun;
 
-                    r = true;
+                    success = true;
                 }
             }
             catch (Exception)
@@ -150,7 +150,7 @@ namespace JumpnBounce.SaveGame
                 }
             }
 
-            return r;
+            return success;
         }
         /// <summary>
         /// Copies the running PuzzleRun into LastRun so Load can restore it. Returns false if any
@@ -159,7 +159,7 @@ namespace JumpnBounce.SaveGame
         public bool Save(string filename)
         {
             Stream stream = null;
-            bool r = false;
+            bool success = false;
             try
             {
                 stream = File.Create(filename);
@@ -167,7 +167,7 @@ namespace JumpnBounce.SaveGame
                 if(PuzzleRun.Current != null)
                     LastRun = PuzzleRun.Current;
                 Serializer.Serialize(stream, this);
-                r = true;
+                success = true;
 
             }
             catch (Exception)
@@ -185,7 +185,7 @@ namespace JumpnBounce.SaveGame
                 }
             }
 
-            return r;
+            return success;
         }
 
         public static bool SaveCurrent(string filename)

@@ -392,22 +392,22 @@ namespace PanicAttack.GameStates
 
       int current = CurrentLevel;
 
-      int count = ( DirectorsCut ? GlobalSettings.Instance.DirectorsCut : GlobalSettings.Instance.Levels ).Count - 1;
+      int lastIndex = ( DirectorsCut ? GlobalSettings.Instance.DirectorsCut : GlobalSettings.Instance.Levels ).Count - 1;
       Dictionary<int, SaveGame.SaveGame.LevelUnlocks> dict = DirectorsCut ? SaveGame.SaveGame.Current.DCLevelsUnlocked : SaveGame.SaveGame.Current.LevelsUnlocked;
 
       do
       {
-        current = WrapAround( current + direction, 0, count );
+        current = WrapAround( current + direction, 0, lastIndex );
       }
       while ( !dict.ContainsKey( current ) );
 
       // False when the only unlocked level is the current one, so the caller can skip the layout
       // refresh.
-      bool b = !( CurrentLevel == current );
+      bool changed = !( CurrentLevel == current );
 
       CurrentLevel = current;
 
-      return b;
+      return changed;
     }
   }
 }

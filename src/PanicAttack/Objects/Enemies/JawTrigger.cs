@@ -24,9 +24,9 @@ namespace PanicAttack.Objects.Enemies
             JawUpper.Partner = JawLower;
             // The trigger spans the gap between the jaws: for a 100 gap it is 10 wide, 100 tall,
             // and centred 50 below the upper jaw.
-            float d = JawLower.Position.Y - JawUpper.Position.Y;
-            BoundingRectangle = new Rectangle(-5, (int)(-d / 2f), 10, (int)(d));
-            Position = new Vector2(JawUpper.Position.X, JawUpper.Position.Y + d / 2f);
+            float gap = JawLower.Position.Y - JawUpper.Position.Y;
+            BoundingRectangle = new Rectangle(-5, (int)(-gap / 2f), 10, (int)(gap));
+            Position = new Vector2(JawUpper.Position.X, JawUpper.Position.Y + gap / 2f);
             OriginalPosition = Position;
             TransformedBoundingRectangle = CalculateTransformedBoundingRectangle(Position);
 

@@ -50,14 +50,14 @@ namespace PanicAttack.Objects.Enemies
         {
             float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
             
-            Vector2 dirVector = this.Velocity;
+            Vector2 newVelocity = this.Velocity;
             Vector2 newPos = Position + Velocity * elapsedTime;
             // Collision may change both the new position and the velocity; Collide below writes
             // its waypoint snap into them before they are stored.
-            ObjectManager.CollisionCheck(this, ref newPos, ref dirVector);
+            ObjectManager.CollisionCheck(this, ref newPos, ref newVelocity);
 
             Position = newPos;
-            Velocity = dirVector;
+            Velocity = newVelocity;
         }
 
         public override void Collide(DeRailObject obj, ref Vector2 newPos, ref Vector2 newVelocity, Rectangle currBounds, ref Rectangle newBounds, Rectangle objBounds)
