@@ -110,19 +110,19 @@ namespace JumpnBounce
                         // another block no longer collides.
                         if (ObjectsNear[i].Position.X > current.Position.X)
                         {
-                            (current as WorldObject).collisionTypes.Remove(Physics.CollisionTypes.Right);
+                            current.collisionTypes.Remove(Physics.CollisionTypes.Right);
                         }
                         else if (ObjectsNear[i].Position.X < current.Position.X)
                         {
-                            (current as WorldObject).collisionTypes.Remove(Physics.CollisionTypes.Left);
+                            current.collisionTypes.Remove(Physics.CollisionTypes.Left);
                         }
                         else if (ObjectsNear[i].Position.Y > current.Position.Y)
                         {
-                            (current as WorldObject).collisionTypes.Remove(Physics.CollisionTypes.Bottom);
+                            current.collisionTypes.Remove(Physics.CollisionTypes.Bottom);
                         }
                         else if (ObjectsNear[i].Position.Y < current.Position.Y)
                         {
-                            (current as WorldObject).collisionTypes.Remove(Physics.CollisionTypes.Top);
+                            current.collisionTypes.Remove(Physics.CollisionTypes.Top);
                         }
                     }
                 }

@@ -14,16 +14,9 @@ namespace JumpnBounce.GUI_Stuff
         public ControllerSelectGUI()
             : base()
         {
-            List<Buttons> b = new List<Buttons>();
-            b.Add(Buttons.Start);
-            b.Add(Buttons.A);
+            buttons = new List<Buttons> { Buttons.Start, Buttons.A };
 
-            buttons = b;
-
-            List<Keys> k = new List<Keys>();
-            k.Add(Keys.Enter);
-
-            keys = k;
+            keys = new List<Keys> { Keys.Enter };
         }
 
         /// <summary>

@@ -67,10 +67,9 @@ namespace JumpnBounce.GUI_Stuff
         /// </summary>
         public static void SetupGUIs()
         {
-            SpriteFont title = DeRailGame.Instance.Content.Load<SpriteFont>("Fonts//LevelCaption");
             // The LevelCaption font is registered under the name "Arial". Layouts that ask for
             // "Arial" get this font.
-            FontProvider.Add("Arial", title);
+            FontProvider.Add("Arial", DeRailGame.Instance.Content.Load<SpriteFont>("Fonts//LevelCaption"));
             FontProvider.Add("Pixels_14", DeRailGame.Instance.Content.Load<SpriteFont>("Fonts//Pixels_14"));
             FontProvider.Add("Pixels_18", DeRailGame.Instance.Content.Load<SpriteFont>("Fonts//Pixels_18"));
             FontProvider.Add("Pixels_20", DeRailGame.Instance.Content.Load<SpriteFont>("Fonts//Pixels_20"));

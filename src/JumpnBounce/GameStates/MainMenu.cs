@@ -53,7 +53,7 @@ namespace JumpnBounce.GameStates
             {
                 // Float division; e.g. 2 of 3 gives 66%. A TotalLoadAmount of 0 gives a non-finite
                 // float cast to int.
-                int percentage = (int)((float)((float)LoadProgress / (float)TotalLoadAmount) * 100);
+                int percentage = (int)((float)LoadProgress / (float)TotalLoadAmount * 100);
                 SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
                 SpriteBatch.DrawString(font, "Loading: " + percentage.ToString() + "%", new Vector2(200, 50), Color.White);
                 SpriteBatch.End();

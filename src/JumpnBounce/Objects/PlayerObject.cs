@@ -199,8 +199,7 @@ namespace JumpnBounce.Objects
 
             if (Current.Animation != "")
             {
-                SpriteAnimation panim = Current.Sprite.GetAnimation(Current.Animation);
-                panim.Start();
+                Current.Sprite.GetAnimation(Current.Animation).Start();
             }
         }
 
@@ -219,8 +218,7 @@ namespace JumpnBounce.Objects
                 Animation = PlayerObject.LeftAnim;
             }
 
-            SpriteAnimation panim = Current.Sprite.GetAnimation(Current.Animation);
-            panim.Start();
+            Current.Sprite.GetAnimation(Current.Animation).Start();
         }
 
         /// <summary>
@@ -309,8 +307,7 @@ namespace JumpnBounce.Objects
             }
             else if (obj is SpeedTube)
             {
-                SpeedTube st = obj as SpeedTube;
-                SpeedTubeHit = st;
+                SpeedTubeHit = obj as SpeedTube;
                 NewBoostComboItem(obj);
             }
 
@@ -1146,8 +1143,8 @@ namespace JumpnBounce.Objects
             // counts as grounded.
             if (obj.ContainsCollisionType(StaticCollisionTypes.CT_DOWN) && this.ContainsCollisionType(StaticCollisionTypes.CT_UP))
             {
-                int dy = (int)(objBounds.Y - (newBounds.Y + newBounds.Height));
-                int ody = (int)(objBounds.Y - (currBounds.Y + currBounds.Height));
+                int dy = objBounds.Y - (newBounds.Y + newBounds.Height);
+                int ody = objBounds.Y - (currBounds.Y + currBounds.Height);
 
                 if (ody >= 0 && dy < 0)
                 {
