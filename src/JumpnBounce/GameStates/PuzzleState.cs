@@ -162,7 +162,7 @@ namespace JumpnBounce.GameStates
             // (10,000,000 per second) plus 9,999,999 ticks gives 99:59.9999999, which keeps a
             // two-digit minute display.
             if (PuzzleRun.Current.CurrentTime.TotalMinutes >= 100)
-                PuzzleRun.Current.CurrentTime = new TimeSpan((99 * 60 + 59) * 10000000L + 9999999);
+                PuzzleRun.Current.CurrentTime = new TimeSpan((99 * 60 + 59) * TimeSpan.TicksPerSecond + 9999999);
 
             bool DC = GlobalSettings.Instance.IsDirectorsCut;
             // Finishing the last level of the list ends the game in PostUpdateLogic.
