@@ -998,7 +998,6 @@ namespace JumpnBounce.GameStates
                 // locked; otherwise the high-score table is shown.
                 if(PuzzleRun.Current.DirectorsCut || !SaveGame.SaveGame.Current.DirectorsCutUnlocked)
                 {
-                    // The value written here is kept as it stands.
                     SaveGame.SaveGame.Current.Code = 1088848108;
                     string mapname = PuzzleRun.Current.DirectorsCut ? "DirectorsCut_End" : "MainGame_End";
                     // An existing state with this name is deleted so the cinematic starts over

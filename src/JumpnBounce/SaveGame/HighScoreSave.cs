@@ -109,9 +109,8 @@ namespace JumpnBounce.SaveGame
         }
 
         /// <summary>
-        /// Builds the save from a binary file and makes it Current. Any read error returns false,
-        /// but Current may already have been replaced only if every read succeeded, since it is set
-        /// at the very end of the constructor.
+        /// Builds the save from a binary file and makes it Current. Any read error returns false
+        /// and leaves Current as it was, since the constructor sets it only at its very end.
         /// </summary>
         public static bool LoadCompressed(string filename)
         {

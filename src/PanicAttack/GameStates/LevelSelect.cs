@@ -175,11 +175,11 @@ namespace PanicAttack.GameStates
 
       UpdateLevelLabels();
 
+      // Medal target times show whole seconds only, so a gold time of 95 shows as "01:35".
       ( GUI.Current.GetControl( "lblGoldTime" ) as GUILabel ).Caption = ( (int)( LevelSettings.GoldTime / 60f ) ).ToString( "00" ) + ":" + ( LevelSettings.GoldTime % 60f ).ToString( "00" );
       ( GUI.Current.GetControl( "lblSilverTime" ) as GUILabel ).Caption = ( (int)( LevelSettings.SilverTime / 60f ) ).ToString( "00" ) + ":" + ( LevelSettings.SilverTime % 60f ).ToString( "00" );
       ( GUI.Current.GetControl( "lblBronzeTime" ) as GUILabel ).Caption = ( (int)( LevelSettings.BronzeTime / 60f ) ).ToString( "00" ) + ":" + ( LevelSettings.BronzeTime % 60f ).ToString( "00" );
 
-      // Medal target times show whole seconds only, so a gold time of 95 shows as "01:35".
       SaveGame.SaveGame.LevelUnlocks levelunlock = DirectorsCut ? SaveGame.SaveGame.Current.DCLevelsUnlocked[CurrentLevel] : SaveGame.SaveGame.Current.LevelsUnlocked[CurrentLevel];
 
       ( GUI.Current.GetControl( "txGoldUnlock" ) as GUITexture ).Animation = ( levelunlock.GoldUnlocked )? "Gold":"";
@@ -270,8 +270,8 @@ namespace PanicAttack.GameStates
         max = temp;
       }
 
-      // If max is below min - 1 after the swap, this is never the case; a range of one value maps
-      // every input to that value.
+      // After the swap max is at least min, so the range is at least one; a range of one value
+      // maps every input to that value.
       int range = max - min + 1;
 
       while ( current > max ) { current -= range; }

@@ -43,8 +43,8 @@ namespace PanicAttack.GameStates
         protected override void DoLoad()
         {
             
-            // Each level list is counted three times, matching its settings, preview and one more
-            // unit each; e.g. 10 levels and 4 DC levels give 5 + 3*14 = 47.
+            // Each level list is counted twice, once for its settings and once for its previews;
+            // e.g. 10 levels and 4 DC levels give 5 + 2*14 = 33.
             TotalLoadAmount = 5 + GlobalSettings.Instance.DirectorsCut.Count + GlobalSettings.Instance.Levels.Count;
             TotalLoadAmount += GlobalSettings.Instance.DirectorsCut.Count;
             TotalLoadAmount += GlobalSettings.Instance.Levels.Count;
